@@ -1,0 +1,70 @@
+using System;
+using System.Globalization;
+using SysaRen.Core.Services.Interfaces;
+using SysaRen.Core.Services.Managers;
+using Xamarin.Forms;
+
+namespace SysaRen.Core.Helpers
+{
+    public static class VersionHelper
+    {
+        #region Public Methods
+        
+        /// <summary>
+        /// Checking Application version to see if it's the latest version. If not a message will be sent to the application to indicate that the application is no longer maching the supported version.
+        /// </summary>
+        public static void Do_ApplicationVersionChecking()
+        {
+            if (string.IsNullOrEmpty(App.Jeton))
+            {
+                return;
+            }
+            
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                int redirect = 0;
+                IApplicationStore caller = DependencyService.Get<IApplicationStore>();
+                string url = caller.Get_ApplicationStoreUrl();
+                string currentVersionAsString = DependencyService.Get<IVersionName>().VersionName;
+                if (string.IsNullOrEmpty(currentVersionAsString))
+                {
+                    return;
+                }
+                
+                ILoginManager _loginManager = DependencyService.Get<ILoginManager>();
+                BaseViewModel baseViewModel = new BaseViewModel();
+                string minimumVersionAsString = await baseViewModel.RunSafe(async () =>
+                    await _loginManager.GetVersionApplicationSysaRenMinAsync(App.Jeton));
+
+                if (string.IsNullOrEmpty(minimumVersionAsString))
+                {
+                    return;
+                }
+                    
+                double.TryParse(currentVersionAsString, NumberStyles.Any, CultureInfo.InvariantCulture,
+                    out var currentVersionAsDouble);
+                if (currentVersionAsDouble > 0)
+                {
+                    double.TryParse(minimumVersionAsString, NumberStyles.Any, CultureInfo.InvariantCulture,
+                        out var minimumVersionInServerAsDouble);
+                    if (minimumVersionInServerAsDouble >= 0 && currentVersionAsDouble < minimumVersionInServerAsDouble)
+                    {
+                        await App.NavPage.CurrentPage.DisplayAlert(ResxHelper.GetString("Information"),
+                            ResxHelper.GetString("NewVersionMustBeDownloaded"), ResxHelper.GetString("OK"));
+                        redirect = 1;
+                    }
+                }
+
+                if (redirect == 0) return;
+                if (redirect == 1)
+                {
+                    caller.RedirectToStore(url);
+                    MessagingCenter.Send("MyApp", "CloseApp");
+                }
+            });
+        }
+
+    
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace SysaRen.Core.Services.Interfaces
+{
+    public interface IDBHelper
+    {
+        /// <summary>
+        /// Returns whether the file was deleted.
+        /// </summary>
+        bool DeleteFile(string filePath);
+    }
+}

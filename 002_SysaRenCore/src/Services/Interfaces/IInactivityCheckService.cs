@@ -1,0 +1,12 @@
+namespace SysaRen.Core.Services.Interfaces
+{
+    public interface IInactivityCheckService
+    {
+        /// <summary>
+        /// Tells the running inactivity check that the user was active.
+        /// </summary>
+        void RaiseActivity();
+        void StartInactivityCheck();
+        void StopInactivtyCheck();
+    }
+}
