@@ -20,7 +20,7 @@ namespace SysaRen.Droid.Extensions
             }
             catch(Exception ex)
             {
-                DependencyService.Get<ILog>().Log(ex: ex);
+                DependencyService.Get<ILog>().Log(exception: ex);
                 return false;
             }
         }
@@ -38,7 +38,7 @@ namespace SysaRen.Droid.Extensions
             }
             catch(Exception ex)
             {
-                DependencyService.Get<ILog>().Log(ex: ex);
+                DependencyService.Get<ILog>().Log(exception: ex);
                 return false;
             }
         }

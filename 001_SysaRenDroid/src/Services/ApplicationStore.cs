@@ -47,7 +47,7 @@ namespace SysaRen.Droid.Services
 						}
 						catch (Exception ex)
 						{
-							DependencyService.Get<ILog>().Log(ex: ex);
+							DependencyService.Get<ILog>().Log(exception: ex);
 							return null;
 						}
 					}

@@ -38,7 +38,7 @@ namespace SysaRen.Droid.Services
                 }
                 catch (Exception ex)
                 {
-                    DependencyService.Get<ILog>().Log(ex: ex);
+                    DependencyService.Get<ILog>().Log(exception: ex);
                     // The exception is logged and then rethrown, so callers still see the failure.
                     throw;
                 }
@@ -99,7 +99,7 @@ namespace SysaRen.Droid.Services
                 }
                 catch (Exception ex)
                 {
-                    DependencyService.Get<ILog>().Log(ex: ex);
+                    DependencyService.Get<ILog>().Log(exception: ex);
                     throw;
                 }                
             }
@@ -137,7 +137,7 @@ namespace SysaRen.Droid.Services
                 }
                 catch (Exception ex)
                 {
-                    DependencyService.Get<ILog>().Log(ex: ex);
+                    DependencyService.Get<ILog>().Log(exception: ex);
                     throw;
                 }                
             }

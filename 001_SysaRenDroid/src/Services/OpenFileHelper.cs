@@ -39,7 +39,7 @@ namespace SysaRen.Droid.Services
             }
             catch (Exception ex)
             {
-                DependencyService.Get<ILog>().Log(ex: ex);
+                DependencyService.Get<ILog>().Log(exception: ex);
                 // The error is logged before the retry, so one failed open can write two log
                 // entries.
                 await RetryOpenFileAsync(filePath, packageNameForFileProvider);
@@ -86,7 +86,7 @@ namespace SysaRen.Droid.Services
             }
             catch (Exception ex)
             {
-                DependencyService.Get<ILog>().Log(ex: ex);
+                DependencyService.Get<ILog>().Log(exception: ex);
                 Android.Widget.Toast.MakeText(
                         MainActivity.ContextActivity,
                         ResxHelper.GetString("NoPdfAvailable"),

@@ -549,7 +549,7 @@ namespace SysaRen.Core.ViewModels.Common
                     }
                     catch (Exception ex)
                     {
-                        Logger.Log(ex: ex);
+                        Logger.Log(exception: ex);
                     }
                 }
             }
@@ -594,7 +594,7 @@ namespace SysaRen.Core.ViewModels.Common
                             if (t.IsFaulted)
                             {
                                 var ae = t.Exception;
-                                Logger.Log(ex: ae);
+                                Logger.Log(exception: ae);
                                 DependencyService.Get<IToast>().ShortAlert(Resources.Resources.PictureCropError + " - " + ae.Message);
                             }
                             else if (t.IsCanceled)
@@ -621,7 +621,7 @@ namespace SysaRen.Core.ViewModels.Common
             }
             catch (Exception ex)
             {
-                Logger.Log(ex: ex);
+                Logger.Log(exception: ex);
             }
             return photoToAdd;
         }
@@ -1161,7 +1161,7 @@ namespace SysaRen.Core.ViewModels.Common
             }
             catch (Exception ex)
             {
-                Logger.Log(ex: ex);
+                Logger.Log(exception: ex);
             }
         }
 
