@@ -1,33 +1,11 @@
-using Akavache;
-using ModernHttpClient;
-using System.Reactive.Disposables;
-using System.Reactive.Linq;
 using SysaRen.Core.Helpers;
 using SysaRen.Core.Resources;
 using Xamarin.Forms;
 
-[assembly: XamlCompilation(XamlCompilationOptions.Compile)]
 namespace SysaRen
 {
     public partial class App : Application
     {
-        public App()
-        {
-            InitializeComponent();
-        }
-
-        protected override void OnStart()
-        {
-        }
-
-        protected override void OnSleep()
-        {
-        }
-
-        protected override void OnResume()
-        {
-        }
-
         internal ControlTemplate CreateSheetPageTemplate()
         {
             // The factory runs once for each page that uses the template, so every page gets its

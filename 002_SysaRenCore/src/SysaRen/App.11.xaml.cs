@@ -1,111 +1,9 @@
-using SysaRen.Core.Services.Interfaces;
-using Rg.Plugins.Popup.Extensions;
-using System;
-using SysaRen.Core.Controls;
-using SysaRen.Core.Helpers;
-using SysaRen.Core.Models;
-using SysaRen.Core.Resources;
-using SysaRen.Core.Services;
-using SysaRen.Core.ViewModels;
-using SysaRen.Core.Views;
-using SysaRen.Core.Views.Common;
-using SysaRen.Core.Views.RespCentre;
-using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
-using SysaRen.Core.Services.Utils;
-using SysaRen.Core.Enums;
-using SysaRen.Core.Helpers.Navigation;
 
 namespace SysaRen
 {
     public partial class App : Xamarin.Forms.Application
     {
-        public static NavigationPage NavPage;
-        public static MasterDetailPage MasterDetPage;
-
-        #region Constructors
-
-        public App()
-        {
-            InitializeComponent();
-
-            MainPage = new MainNavPage();
-
-            // Static style slots are filled from the app resources here, so EntryStyle and
-            // PickerStyle are only usable after this constructor has run.
-            EntryStyle.EmptyEntryStyle = (Style)Resources["EmptyEntryStyle"];
-            EntryStyle.FilledEntryStyle = (Style)Resources["FilledEntryStyle"];
-
-            PickerStyle.EmptyPickerStyle = (Style)Resources["EmptyPickerStyle"];
-            PickerStyle.FilledPickerStyle = (Style)Resources["FilledPickerStyle"];
-
-        }
-
-        #endregion Constructors
-
-        #region Events
-
-        protected override void OnStart()
-        {
-            // Handle when your app starts
-
-            if (!Preferences.Get(PreferencesKeys.IS_USER_SET_UP, false))
-            {
-                // Setup is pushed and the method returns early, so the inactivity check and App
-                // Center startup below never run on a launch where the user is not yet set up.
-                NavPage.PushAsync(new ContinueSetupPage(GenuConstants.Company));
-                return;
-            }
-
-            NavPage.PushAsync(new LoginPage());
-
-            // The interval is in milliseconds: 20 * 60 * 1000 = 1,200,000, which is twenty
-            // minutes.
-            DependencyService.Get<IInactivityCheckService>().CheckEvery(20 * 60 * 1000);
-            DependencyService.Get<IAppCenterServices>().Create();
-        }
-
-        protected override void OnSleep()
-        {
-            // Handle when your app sleeps
-        }
-
-        protected override void OnResume()
-        {
-            // On resume the inactivity rule is checked at once, so time spent in the background
-            // counts without waiting for the next periodic tick.
-            DependencyService.Get<IInactivityCheckService>().ImmediatelyCheck();
-            Core.Helpers.BadgeHelper.ResetBadge();
-            // Handle when your app resumes
-        }
-
-        #endregion Events
-
-        #region Methods
-        /// <summary>
-        /// Async void means callers cannot await it and an exception thrown here is not returned to
-        /// them.
-        /// </summary>
-        public static async void FillCacheInBackground()
-        {
-            // With no internet the cache is only read to fill the UI; with internet a fresh
-            // caching run is started instead.
-            if (!Connectivity.NetworkAccess.Equals(NetworkAccess.Internet))
-            {
-                LoggingService.LogDebug("CACHE_READ", null);
-                await CacheUIService.InitCacheUI();
-            }
-            else
-            {
-                LoggingService.LogDebug("CACHE_WRITE", null);
-                CachingService.Start();
-            }
-        }
-        #endregion Methods
-
-        #region Templates
-
         /// <summary>
         /// Builds the page template: a header row with a back arrow and the page title,
         /// and the page content below it.
@@ -169,7 +67,5 @@ namespace SysaRen
 
             return grid;
         }
-
-        #endregion Templates
     }
 }

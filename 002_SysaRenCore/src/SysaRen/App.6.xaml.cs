@@ -1,6 +1,5 @@
 using SysaRen.Core.Controls;
 using SysaRen.Core.Helpers;
-using SysaRen.Core.Pages;
 using SysaRen.Core.Resources;
 using SysaRen.Core.ViewModels;
 using Xamarin.Forms;

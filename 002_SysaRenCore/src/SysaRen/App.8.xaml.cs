@@ -1,91 +1,11 @@
-using Akavache;
-using SysaRen.Core.Common;
 using SysaRen.Core.Helpers;
-using SysaRen.Core.Views;
-using SysaRen.Core.ViewModels;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
-using Xamarin.Forms.Xaml;
-using Xamarin.Essentials;
-using SysaRen.Core.Resources;
 using SysaRen.Core.Controls;
 
 namespace SysaRen
 {
     public partial class App : Application
     {
-
-
-        public static string DBPath = string.Empty;
-        public static bool IsUserLoggedIn
-        {
-            get { return Settings.IsLoggedIn; }
-            // Setting this value saves it to Settings and raises a property change on the running
-            // App, if there is one.
-            set
-            {
-                Settings.IsLoggedIn = value;
-                (Current as App)?.OnPropertyChanged();
-            }
-        }
-
-        public static double ScreenWidth;
-        public static double ScreenHeight;
-
-        public static string Language { set; get; }
-
-        public static double AppWidth;
-        public static double AppHeight;
-
-
-        public App()
-        {
-            // The language is set before InitializeComponent so that localized resources in XAML
-            // load in that language.
-            Core.Services.LanguageService.SetLanguage();
-            // Flags must be set before any control that uses these experimental features is
-            // created.
-            Device.SetFlags(new[] {
-                    "RadioButton_Experimental",
-                    "CollectionView_Experimental",
-                    "Shapes_Experimental"
-                });
-            InitializeComponent();
-
-        }
-
-        protected override void OnStart()
-        {
-            // Handle when your app starts
-            base.OnStart();
-            StnNumBackgroundService.RunningCheck();
-
-            ImageResourceExtension.SkipCache = true;
-            ImageResourceExtension.SkipDiskCache = true;
-        }
-
-        public static void NavigateToSetting()
-        {
-            // The settings page needs a signed-in user; without one the login page replaces it.
-            if (IsUserLoggedIn == true)
-            {
-                App.Current.MainPage = new NavigationPage(new SettingView());
-            }
-            else
-            {
-                App.Current.MainPage = new LoginView();
-            }
-        }
-
-        public static void NavigateToLogin()
-        {
-            App.Current.MainPage = new LoginView();
-        }
-        public static void NavigateToTabbedMain()
-        {
-            App.Current.MainPage = new HomeView();
-        }
-
         private static View LoadSearchTemplate()
         {
             var grid = new Grid

@@ -7,7 +7,6 @@ using Xamarin.Essentials;
 using DLToolkit.Forms.Controls;
 using System.Threading.Tasks;
 using SysaRen.Core.Helpers;
-using ModernHttpClient;
 using FFImageLoading;
 using Plugin.Media;
 using Rg.Plugins.Popup.Services;
@@ -16,7 +15,6 @@ using SysaRen.Core.Services.Managers;
 using SysaRen.Core.ViewModels.Common;
 using SysaRen.Core.Views.Common;
 using Akavache;
-using Xamarin.Controls.ImageCropper;
 using Connectivity = Xamarin.Essentials.Connectivity;
 using Device = Xamarin.Forms.Device;
 using ExperimentalFeatures = Xamarin.Essentials.ExperimentalFeatures;
@@ -89,6 +87,7 @@ namespace SysaRen
         public App()
         {
             InitializeComponent();
+            LoadTemplates();
             
             FlowListView.Init();
             DetectIfTablet();
@@ -212,6 +211,19 @@ namespace SysaRen
             DependencyService.Register<ITeletransmissionService,TeletransmissionService>();
             DependencyService.Register<ICacheService,AkavacheCacheService>();
             DependencyService.Register<IInactivityCheckService,InactivityCheckService>();
+        }
+
+        /// <summary>
+        /// The page templates the pages and view models ask for by key, built from the template builders.
+        /// </summary>
+        private void LoadTemplates()
+        {
+            Resources["MainTemplate"] = Resources["MainTemplateT"] = new ControlTemplate(LoadPageTemplate);
+            Resources["ListingTemplate"] = Resources["ListingTemplateT"] = new ControlTemplate(CreatePageTemplateContent);
+            Resources["ListingTemplateWithoutSettingsT"] = Resources["BurgerTopMenuPage"];
+            Resources["ResearchTemplate"] = Resources["ResearchTemplateT"] = new ControlTemplate(LoadSearchTemplate);
+            Resources["OnlyBackTemplate"] = new ControlTemplate(LoadPageHeaderTemplate);
+            Resources["DetailsTemplate"] = CreateSheetPageTemplate();
         }
 
         /// <summary>
