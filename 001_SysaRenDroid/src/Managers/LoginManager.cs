@@ -217,9 +217,9 @@ namespace SysaRen.Droid.Managers
                                     // accented string. Any other spelling or case leaves it open.
                                     var epreuveTeletransmise = wsEpreuve.statut == "Télétransmis";
                                     AssocCandidateEpreuve assocCandidateEpreuve = new AssocCandidateEpreuve() { Id = idEpreuve, IdCandidate = wsCandidate.id_candidat, DateTeletransmission = wsEpreuve.date_teletransmission, KeyEpreuve = wsSession.code_session.ToString() + wsEpreuve.code_epreuve, BesoinSignature = wsEpreuve.besoin_signature, BesoinPhoto = wsEpreuve.besoin_photo, EpreuveEnded = epreuveTeletransmise, Sujet = wsEpreuve.sujet, NeedPassageOral = wsEpreuve.traitement_epreuve_oraleo };
-                                    // These Contains checks only remove duplicates if the entity
-                                    // types define equality. The objects are new on each pass, so
-                                    // with reference equality every one is added.
+                                    // The objects are new on each pass, so these Contains checks
+                                    // compare references; Core removes duplicate tests by Key, and a
+                                    // candidate is looked up by its Id.
                                     if (!data.ListEpreuves.Contains(epreuve))
                                     {
                                         data.ListEpreuves.Add(epreuve);
@@ -234,7 +234,7 @@ namespace SysaRen.Droid.Managers
                                     // test. A candidate with no visible test never reaches
                                     // ListCandidate, but its id is still in the session's
                                     // IdCandidates.
-                                    if (!data.ListCandidate.Contains(candidate))
+                                    if (!data.ListCandidate.Any(c => c.Id == candidate.Id))
                                     {
                                         data.ListCandidate.Add(candidate);
                                     }

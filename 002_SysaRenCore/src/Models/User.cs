@@ -20,5 +20,7 @@ namespace SysaRen.Core.Models
         public string Nom { get; set; }
 
         public string Prenom { get; set; }
+
+        public string Email { get; set; }
     }
 }

@@ -164,6 +164,7 @@ namespace SysaRen.Core.Services
                     // 2EME étape : On essaie de remonter l'oral s'il y en a un
                     // On essaie d'envoyer au WS. Occasion de s'assurer si on a bien une connexion Internet
                     var resultTeleTransmissionCandidatEpreuve = await _teletransmissionService.TeletransmissionCandidatEpreuve(transfert, App.Jeton);
+                    transfert.IsWaitingForSynchro = false;
                     
                     // If success
                     if (resultTeleTransmissionCandidatEpreuve != null && (resultTeleTransmissionCandidatEpreuve.Success || resultTeleTransmissionCandidatEpreuve.AlreadyTransmitted))
@@ -179,6 +180,11 @@ namespace SysaRen.Core.Services
                         var nombreEnregSaveAssoc = await App.Database.SaveAssoc_Candidate_EpreuveAsync(association);
 
                         var nombreEntrreeRemoved = await App.Database.RemoveAssocCandidateEpreuveTransfert(transfert);
+                        // A transfert already sent keeps its first sending date; the server's refusal of a second sending is shown.
+                        transfert.TransfertCompletionDate = transfert.IsTransfertCompleted ? transfert.TransfertCompletionDate : DateTime.Now;
+                        transfert.IsTransfertCompleted = true;
+                        transfert.IsWaitingForConnexion = false;
+                        transfert.ErreurTransfert = resultTeleTransmissionCandidatEpreuve.AlreadyTransmitted ? resultTeleTransmissionCandidatEpreuve.Message : null;
                         var nombreEntreeDeleteTransfert = await App.Database.UpdateTransfertAsync(transfert);
                         _logger.Log(() => "Télétransmission de l'épreuve réussie", properties: new Dictionary<string, string> { { "Id Candidate", transfert?.IdCandidate.ToString() }, { "Key Epreuve", transfert?.KeyEpreuve }, { "RemoveCandidateTransfertAsync entries removed", nombreEntreeSupprimeCandidateTransfert.ToString()}, { "SaveAssoc_Candidate_EpreuveAsync entries", nombreEnregSaveAssoc.ToString() }, { "RemoveAssocCandidateEpreuveTransfert entries removed", nombreEntrreeRemoved.ToString() }, { "UpdateTransfertAsync entries", nombreEntreeDeleteTransfert.ToString()} });
                     }
@@ -190,14 +196,12 @@ namespace SysaRen.Core.Services
                         {
                             // A connection failure only sets the waiting flag and does not touch
                             // ErrorMessage, so the item stays retryable once the network is back.
-                            // A null result also lands in this else branch, so NoConnection is
-                            // read from a null reference there.
-                            association.IsWaitingForConnection = true;
+                            association.IsWaitingForConnection = transfert.IsWaitingForConnexion = true;
                         }
                         // S'il s'agit d'une erreur sur le transfert
                         else
                         {
-                            association.ErrorMessage = resultTeleTransmissionCandidatEpreuve?.Message;
+                            transfert.ErreurTransfert = association.ErrorMessage = resultTeleTransmissionCandidatEpreuve?.Message;
                         }
 
                         // The association is saved both to the transfert copy table and to the

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using SysaRen.Core.Helpers;
-using SysaRen.Core.Helpers.Component;
 using SysaRen.Core.Models;
 using SysaRen.Core.Services.Interfaces;
 using SysaRen.Core.ViewModels;
@@ -12,7 +11,6 @@ using SysaRen.Core.ViewModels.Core;
 using SysaRen.Core.Views;
 using SysaRen.Core.Views.Common;
 using SysaRen.Core.Views.RespCentre;
-using SysaRen.Core.Websockets;
 using Xamarin.Forms;
 
 namespace SysaRen

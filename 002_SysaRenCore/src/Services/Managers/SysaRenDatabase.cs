@@ -5,8 +5,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using SysaRen.Core.Entities;
 using SysaRen.Core.Models;
-using SysaRen.Core.Models.Common;
-using SysaRen.Core.Services.Common;
 using SysaRen.Core.Services.Interfaces;
 using SysaRen.Core.ViewModels.Common;
 using Xamarin.Forms;
@@ -517,15 +515,14 @@ namespace SysaRen.Core.Services.Managers
             return Connection.Table<AssocCandidateEpreuveTransfert>().ToListAsync();
         }
         /// <summary>
-        /// IdUsers holds several identifiers in one text column, so LIKE with surrounding % matches
-        /// a substring. An identifier contained in a longer one, such as "12" inside "123", also
-        /// matches.
+        /// IdUsers holds several identifiers in one text column, each between ";", so the value
+        /// passed for LIKE keeps those separators.
         /// </summary>
         public async Task<List<Candidate>> GetCandidatesAsync()
         {
             var CandidateFiltered = await Connection.QueryAsync<Candidate>(
                 "SELECT * FROM Candidate WHERE IdUsers LIKE ?",
-                "%" + App.CurrentUser.Identifiant + "%");
+                "%;" + App.CurrentUser.Identifiant + ";%");
             return CandidateFiltered;
         }
         public async Task<Candidate> GetCandidateAsync(int id)
@@ -573,18 +570,17 @@ namespace SysaRen.Core.Services.Managers
         {
             var sessionFiltered = await Connection.QueryAsync<Session>(
                 "SELECT * FROM Session WHERE IdUsers LIKE ?",
-                "%" + App.CurrentUser.Identifiant + "%");
+                "%;" + App.CurrentUser.Identifiant + ";%");
             return sessionFiltered;
         }
         /// <summary>
-        /// Both conditions are substring matches, so a candidate id that is part of another id also
-        /// matches and the first row wins.
+        /// Both values keep the ";" separators of the stored lists; the first row wins.
         /// </summary>
         public async Task<Session> GetSessionOfCandidateAsync(string idCandidat)
         {
             var sessionFiltered = await Connection.QueryAsync<Session>(
                 "SELECT * FROM Session WHERE IdUsers LIKE ? AND IdCandidates LIKE ?",
-                "%" + App.CurrentUser.Identifiant + "%", "%" + idCandidat + "%");
+                "%;" + App.CurrentUser.Identifiant + ";%", "%;" + idCandidat + ";%");
             return sessionFiltered?.FirstOrDefault();
         }
         public async Task<Session> GetSessionAsync(int id)
@@ -596,13 +592,13 @@ namespace SysaRen.Core.Services.Managers
         }
         /// <summary>
         /// Not filtered by user: returns the first session whose candidate list contains the
-        /// candidate Id as a substring.
+        /// candidate Id.
         /// </summary>
         public async Task<Session> GetSessionAsync(Candidate candidat)
         {
             var sessionFiltered = await Connection.QueryAsync<Session>(
                 "SELECT * FROM Session WHERE IdCandidates LIKE ?",
-                string.Format("%{0}%", candidat.Id));
+                string.Format("%;{0};%", candidat.Id));
             return sessionFiltered?.FirstOrDefault();
         }
         public Task<int> SaveSessionAsync(Session session)
@@ -647,20 +643,20 @@ namespace SysaRen.Core.Services.Managers
             {
                 epreuvesFiltered = await Connection.QueryAsync<Epreuve>(
                     "SELECT * FROM Epreuve WHERE IdUsers LIKE ?",
-                    "%" + App.CurrentUser.Identifiant + "%");
+                    "%;" + App.CurrentUser.Identifiant + ";%");
             }
             else if (App.CurrentUser.ProfilExaminateur)
             {
                 epreuvesFiltered = await Connection.QueryAsync<Epreuve>(
                     "SELECT * FROM Epreuve WHERE IdUsers LIKE ? AND VisibleParExaminateur = ?",
-                    "%" + App.CurrentUser.Identifiant + "%",
+                    "%;" + App.CurrentUser.Identifiant + ";%",
                     1);
             }
             else
             {
                 epreuvesFiltered = await Connection.QueryAsync<Epreuve>(
                     "SELECT * FROM Epreuve WHERE IdUsers LIKE ? AND VisibleParSurveillant = ?",
-                    "%" + App.CurrentUser.Identifiant + "%",
+                    "%;" + App.CurrentUser.Identifiant + ";%",
                     1);
             }
             return epreuvesFiltered;

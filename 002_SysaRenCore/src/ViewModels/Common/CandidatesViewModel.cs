@@ -11,7 +11,6 @@ using SysaRen.Core.Models;
 using SysaRen.Core.Models.Parameters;
 using SysaRen.Core.Resources;
 using SysaRen.Core.Services;
-using SysaRen.Core.Services.Dialog;
 using SysaRen.Core.Services.Interfaces;
 using SysaRen.Core.Views;
 using SysaRen.Core.Views.Common;
@@ -288,11 +287,13 @@ namespace SysaRen.Core.ViewModels.Common
             {
                 ResearchText = "";
             });
+            MessagingCenter.Subscribe<MainPageT>(this, nameof(MessengerReference.ResetResearch), (sender) => ResearchText = "");
         }
 
         private void UnSubscribes()
         {
             MessagingCenter.Unsubscribe<MainPage>(this, nameof(MessengerReference.ResetResearch));
+            MessagingCenter.Unsubscribe<MainPageT>(this, nameof(MessengerReference.ResetResearch));
         }
 
         private CandidateWithBool _selectedCandidate;

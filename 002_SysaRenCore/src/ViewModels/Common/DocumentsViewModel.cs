@@ -5,13 +5,9 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using SysaRen.Core.Localization;
-using SysaRen.Core.Messages;
 using SysaRen.Core.Models;
-using SysaRen.Core.Models.Constants;
 using SysaRen.Core.Services.Managers;
 using SysaRen.Core.ViewModels.Core;
-using SysaRen.Core.Interfaces;
 using SysaRen.Core.Views.Common;
 namespace SysaRen.Core.ViewModels.Common
 {

@@ -15,6 +15,7 @@ using SysaRen.Core.Services;
 using SysaRen.Core.Services.Interfaces;
 using SysaRen.Core.Services.Managers;
 using SysaRen.Core.ViewModels.Core;
+using SysaRen.Core.ViewModels.Popup;
 using SysaRen.Core.Views;
 using SysaRen.Core.Views.Popup;
 using Xamarin.Essentials;
@@ -1068,6 +1069,9 @@ namespace SysaRen.Core.ViewModels.Common
                 MessagingCenter.Subscribe<SignaturePopup, bool>(this, "CloseEmargementPopup", (s, needRefresh) => CloseEmargementPopup(needRefresh));
                 MessagingCenter.Subscribe<SignaturePopup, bool>(this, "CloseEmargementPopup_Fix", (s, needRefresh) => CloseEmargementPopup(needRefresh));
             }
+            // The popup's view model sends these messages as itself.
+            MessagingCenter.Subscribe<SignaturePopupViewModel, bool>(this, "CloseEmargementPopup", (s, needRefresh) => CloseEmargementPopup(needRefresh));
+            MessagingCenter.Subscribe<SignaturePopupViewModel, bool>(this, "CloseEmargementPopup_Fix", (s, needRefresh) => CloseEmargementPopup(needRefresh));
         }
 
         /// <summary>
@@ -1099,12 +1103,16 @@ namespace SysaRen.Core.ViewModels.Common
             {
                 MessagingCenter.Unsubscribe<MainPageT>(this, "StopRecording");
                 MessagingCenter.Unsubscribe<SignaturePopupT, bool>(this, "CloseEmargementPopup");
+                MessagingCenter.Unsubscribe<SignaturePopupT, bool>(this, "CloseEmargementPopup_Fix");
             }
             else
             {
                 MessagingCenter.Unsubscribe<MainPage>(this, "StopRecording");
                 MessagingCenter.Unsubscribe<SignaturePopup, bool>(this, "CloseEmargementPopup");
+                MessagingCenter.Unsubscribe<SignaturePopup, bool>(this, "CloseEmargementPopup_Fix");
             }
+            MessagingCenter.Unsubscribe<SignaturePopupViewModel, bool>(this, "CloseEmargementPopup");
+            MessagingCenter.Unsubscribe<SignaturePopupViewModel, bool>(this, "CloseEmargementPopup_Fix");
         }
 
         private void EraseEvalT1()

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using SysaRen.Core.Configuration.Config;
+using static SysaRen.Core.Configuration.Config;
 using SysaRen.Core.Helpers;
 using Xamarin.Forms;
 using SysaRen.Core.Services.Managers;

@@ -609,11 +609,13 @@ namespace SysaRen.Core.ViewModels.Common
             {
                 ResearchText = "";
             });
+            MessagingCenter.Subscribe<MainPageT>(this, "ResetResearch", (sender) => ResearchText = "");
         }
 
         void Unsubscribes()
         {
             MessagingCenter.Unsubscribe<MainPage>(this, "ResetResearch");
+            MessagingCenter.Unsubscribe<MainPageT>(this, "ResetResearch");
         }
 
         /// <summary>

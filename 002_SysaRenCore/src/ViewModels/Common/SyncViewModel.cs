@@ -191,8 +191,9 @@ namespace SysaRen.Core.ViewModels.Common
         /// the outcome read back from the transfer's error and waiting-for-connection fields after
         /// the send.
         /// </summary>
-        public ICommand SendWithPopupCommand => new Command<Transfert>(async transfert =>
+        public ICommand SendWithPopupCommand => new Command<TransfertModel>(async row =>
         {
+            var transfert = row.Transfert;
             var answer = await Application.Current.MainPage.DisplayAlert(Resources.Resources.Information, string.Format(Resources.Resources.TransfertAlreadySent, transfert.TransfertCompletionDate.GetValueOrDefault()), Resources.Resources.OK, Resources.Resources.Cancel);
 
             if (answer)
