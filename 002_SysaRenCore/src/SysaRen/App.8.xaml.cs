@@ -1,4 +1,6 @@
 using SysaRen.Core.Helpers;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
 using Xamarin.Forms;
 using SysaRen.Core.Controls;
 
