@@ -467,6 +467,12 @@ namespace SysaRen.Core.Resources {
             }
         }
 
+        public static string Id_Other_Exam {
+            get {
+                return ResourceManager.GetString("Id_Other_Exam", resourceCulture);
+            }
+        }
+
         public static string IgnoreMAJ {
             get {
                 return ResourceManager.GetString("IgnoreMAJ", resourceCulture);
