@@ -10,8 +10,12 @@ using Android.Runtime;
 using Android.Views;
 using FFImageLoading.Forms.Platform;
 using Rg.Plugins.Popup;
+using SysaRen.Core.Services.Interfaces;
 using SysaRen.Core.Services.Managers;
+using SysaRen.Droid.Helpers;
 using SysaRen.Droid.Managers;
+using SysaRen.Droid.Services;
+using SysaRen.iOS.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
@@ -172,6 +176,16 @@ namespace SysaRen.Droid
         private static void RegisterIoc()
         {
             DependencyService.Register<ILoginManager, LoginManager>();
+            DependencyService.Register<IApplicationStore, ApplicationStore>();
+            DependencyService.Register<IAudioRecorder, AudioRecorder>();
+            DependencyService.Register<IBattery, BatteryImplementation>();
+            DependencyService.Register<IDeviceOrientation, DeviceOrientation>();
+            DependencyService.Register<ILocalize, Localize>();
+            DependencyService.Register<IOpenFileHelper, OpenFileHelper>();
+            DependencyService.Register<IToast, ToastAndroid>();
+            DependencyService.Register<IVersionName, VersionNameDroid>();
+            DependencyService.Register<IFileHelper, LocalFileHelper>();
+            DependencyService.Register<IDBHelper, DBHelper>();
         }
         private static bool ServerCertificateValidationCallback(object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
         {

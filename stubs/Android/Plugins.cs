@@ -4,7 +4,6 @@
 // what Android would hand them.
 using Android.App;
 using Android.Content;
-using Android.Content.PM;
 using Android.OS;
 
 namespace Rg.Plugins.Popup
@@ -62,6 +61,6 @@ namespace Xamarin.Essentials
         public static void Init(Activity activity, Bundle bundle) { }
 
         /// <summary>On Android this completes Essentials' pending permission requests; the stand-in's complete at once.</summary>
-        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults) { }
+        public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }
     }
 }

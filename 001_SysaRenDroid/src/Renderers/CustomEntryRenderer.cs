@@ -1,4 +1,9 @@
 using Android.Graphics.Drawables;
+using SysaRen.Core.Controls;
+using SysaRen.Droid.Renderers;
+using Xamarin.Forms;
+
+[assembly: ExportRenderer(typeof(CustomEntry), typeof(CustomEntryRenderer))]
 
 namespace SysaRen.Droid.Renderers
 {
