@@ -26,7 +26,7 @@ namespace SysaRen.Stubs.Android
         public void OpenUriAction(Uri uri) => DeviceOutput.Write("[uri] " + uri);
         public void QuitApplication() => global::Android.OS.Process.KillProcess(global::Android.OS.Process.MyPid());
 
-        /// <summary>Font sizes in device-independent units, as an Android phone's Material type scale gives them.</summary>
+        /// <summary>Font sizes in device-independent units, the usual sizes of text on an Android phone.</summary>
         public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
         {
             switch (size)
@@ -78,20 +78,19 @@ namespace SysaRen.Stubs.Android
     /// <summary>Animation frames every 16 ms from the main looper while Forms has animations running.</summary>
     internal sealed class LooperTicker : Ticker
     {
-        bool enabled;
+        int run;
 
         protected override void EnableTimer()
         {
-            if (enabled) return;
-            enabled = true;
+            var current = ++run;
             MainLooper.StartTimer(TimeSpan.FromMilliseconds(16), () =>
             {
-                if (enabled) SendSignals();
-                return enabled;
+                if (current == run) SendSignals();
+                return current == run;
             });
         }
 
-        protected override void DisableTimer() => enabled = false;
+        protected override void DisableTimer() => run++;
     }
 
     /// <summary>The app's own storage, in files/ of the device's data folder.</summary>
