@@ -58,8 +58,8 @@ namespace SysaRen.Core.Controls
 
         public static BindableProperty CustomSelectedItemProperty = BindableProperty.Create("CustomSelectedItem", typeof(object), typeof(CustomListView), null, BindingMode.TwoWay);
         public object CustomSelectedItem {
-            get { return GetValue(SelectedItemProperty); }
-            set { SetValue(SelectedItemProperty, value); }
+            get { return GetValue(CustomSelectedItemProperty); }
+            set { SetValue(CustomSelectedItemProperty, value); }
         }
 
         #endregion
