@@ -1,7 +1,10 @@
 using System;
 using System.Text.RegularExpressions;
+using SysaRen.Core.Converters;
 using SysaRen.Core.ViewModels.Common;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Shapes;
 using Xamarin.Forms.Xaml;
 
 namespace SysaRen.Core.Views.Common
@@ -15,10 +18,15 @@ namespace SysaRen.Core.Views.Common
         public CandidateDetailsPageT(CandidateDetailsViewModel candidateDetailsViewModel = null)
         {
            InitializeComponent();
+            EpreuvesList.ItemTemplate = new DataTemplate(new EpreuveCellTemplate(this).LoadDataTemplate);
             _myViewModel = candidateDetailsViewModel ?? DependencyService.Get<CandidateDetailsViewModel>();
             BindingContext = _myViewModel;
             // Raising App.ViewRefreshHandler rebuilds the XAML while the page is shown.
-            _refreshHandler = (s, ev) => InitializeComponent();
+            _refreshHandler = (s, ev) =>
+            {
+                InitializeComponent();
+                EpreuvesList.ItemTemplate = new DataTemplate(new EpreuveCellTemplate(this).LoadDataTemplate);
+            };
            
             NavigationPage.SetHasNavigationBar(this, false);
         }
@@ -90,6 +98,203 @@ namespace SysaRen.Core.Views.Common
             var isValid = regex.IsMatch(entry.Text);
             
             if (!isValid) entry.Text = e.OldTextValue;
+        }
+
+        private sealed class EpreuveCellTemplate {
+            private readonly CandidateDetailsPageT page;
+
+            internal EpreuveCellTemplate(CandidateDetailsPageT page)
+            {
+                this.page = page;
+            }
+            
+            /// <summary>
+            /// Builds one row of the candidate's test list. Each call creates a fresh ViewCell with
+            /// its own name scope, so rows never share controls or names.
+            /// </summary>
+            internal object LoadDataTemplate()
+            {
+                var viewCell = new ViewCell();
+                NameScope.SetNameScope(viewCell, new NameScope());
+
+                // Icon taps bind their commands to the page's view model, not to the row's item,
+                // so the page is looked up by name once per row. This throws if no enclosing
+                // element registers that name.
+                var rootPage = FindReference("RootCandidateDetailsPageT");
+
+                var rowGrid = new Grid { Padding = new Thickness(10, 20, 10, 0) };
+                rowGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(38) });
+                rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
+                // The middle column takes the remaining width between the fixed 38-unit badge
+                // column and the 40-unit icon column.
+                rowGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+
+                var badge = new Ellipse
+                {
+                    Stroke = new SolidColorBrush(Color.FromHex("#62a4ed")),
+                    Fill = new SolidColorBrush(Color.FromHex("#62a4ed")),
+                    StrokeThickness = 1,
+                    WidthRequest = 38,
+                    HeightRequest = 38,
+                    HorizontalOptions = LayoutOptions.Center,
+                    VerticalOptions = LayoutOptions.Center
+                };
+                Grid.SetColumn(badge, 0);
+                rowGrid.Children.Add(badge);
+
+                var badgeLabel = new Label
+                {
+                    VerticalOptions = LayoutOptions.Center,
+                    TextColor = Color.White,
+                    HorizontalOptions = LayoutOptions.Center
+                };
+                // The label shares column 0 with the ellipse and is added after it, so it draws on
+                // top of the circle.
+                Grid.SetColumn(badgeLabel, 0);
+                badgeLabel.SetBinding(Label.TextProperty, new Binding("Epreuve.TypeSession"));
+                rowGrid.Children.Add(badgeLabel);
+
+                var infoLayout = new StackLayout
+                {
+                    Orientation = StackOrientation.Vertical,
+                    HorizontalOptions = LayoutOptions.Start,
+                    Padding = new Thickness(5, 0, 0, 0)
+                };
+                Grid.SetColumn(infoLayout, 1);
+
+                var titleLayout = new StackLayout
+                {
+                    Orientation = StackOrientation.Horizontal,
+                    Spacing = 0
+                };
+
+                var sessionCodeLabel = new Label { TextColor = Color.Black, FontAttributes = FontAttributes.Bold };
+                sessionCodeLabel.SetBinding(Label.TextProperty, new Binding("Epreuve.CodeSession"));
+                titleLayout.Children.Add(sessionCodeLabel);
+
+                var sessionTypeLabel = new Label { TextColor = Color.Black, FontAttributes = FontAttributes.Bold };
+                // The leading " - " separates this value from the session code, giving for example
+                // "S1 - Final - E42" across the three labels.
+                sessionTypeLabel.SetBinding(Label.TextProperty, new Binding("Epreuve.TypeSession", stringFormat: " - {0}"));
+                titleLayout.Children.Add(sessionTypeLabel);
+
+                var testCodeLabel = new Label { TextColor = Color.Black, FontAttributes = FontAttributes.Bold };
+                testCodeLabel.SetBinding(Label.TextProperty, new Binding("Epreuve.CodeEpreuve", stringFormat: " - {0}"));
+                titleLayout.Children.Add(testCodeLabel);
+
+                infoLayout.Children.Add(titleLayout);
+
+                var dateLabel = new Label { FontSize = 12, TextColor = Color.Gray };
+                // The format "d MMMM yyyy" writes a full month name in the current culture, for
+                // example "3 March 2024". The date uses no bold, so it stays secondary to the
+                // title line.
+                dateLabel.SetBinding(Label.TextProperty, new Binding("Epreuve.DateDebutSession", stringFormat: "{0:d MMMM yyyy}"));
+                infoLayout.Children.Add(dateLabel);
+
+                rowGrid.Children.Add(infoLayout);
+
+                var actionsLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
+                Grid.SetColumn(actionsLayout, 2);
+
+                var actionsGrid = new Grid();
+
+                var editImage = new Image
+                {
+                    HeightRequest = 25,
+                    Source = "edit_icon.png",
+                    Margin = new Thickness(5, 0, 5, 0),
+                    VerticalOptions = LayoutOptions.Center
+                };
+                // The edit icon and the status grid sit in the same cell of actionsGrid. Their
+                // visibility is driven by NeedEvaluation and its inverse, so only one group shows
+                // at a time.
+                Grid.SetRow(editImage, 0);
+                editImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("NeedEvaluation"));
+                editImage.GestureRecognizers.Add(CreateTap("BindingContext.BeginEvaluationCommand", rootPage));
+                actionsGrid.Children.Add(editImage);
+
+                // The status icons also share one cell. When more than one of the flags below is
+                // true, the icons overlap, and the one added last is drawn on top.
+                var statusGrid = new Grid { HorizontalOptions = LayoutOptions.Start };
+                statusGrid.SetBinding(VisualElement.IsVisibleProperty, new Binding("NeedEvaluation", converter: new InverseBooleanConverter()));
+
+                var errorImage = new Image
+                {
+                    HeightRequest = 25,
+                    Margin = new Thickness(0),
+                    VerticalOptions = LayoutOptions.Center,
+                    Source = "report_problem_icon.png"
+                };
+                errorImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsWsError"));
+                errorImage.GestureRecognizers.Add(CreateTap("BindingContext.LaunchSynchroCommand", rootPage));
+                statusGrid.Children.Add(errorImage);
+
+                var waitingSynchroImage = new Image
+                {
+                    HeightRequest = 25,
+                    Margin = new Thickness(0),
+                    VerticalOptions = LayoutOptions.Center,
+                    Source = "upload_icon.png"
+                };
+                waitingSynchroImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsWaitingForSynchro"));
+                waitingSynchroImage.GestureRecognizers.Add(CreateTap("BindingContext.LaunchSynchroCommand", rootPage));
+                statusGrid.Children.Add(waitingSynchroImage);
+
+                var waitingNetworkImage = new Image
+                {
+                    HeightRequest = 25,
+                    Margin = new Thickness(0),
+                    VerticalOptions = LayoutOptions.Center,
+                    Source = "upload_icon.png"
+                };
+                // The upload icon is shown both while waiting for synchronisation and while
+                // waiting for a network connection. Both cases launch the same command.
+                waitingNetworkImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsWaitingForNetWork"));
+                waitingNetworkImage.GestureRecognizers.Add(CreateTap("BindingContext.LaunchSynchroCommand", rootPage));
+                statusGrid.Children.Add(waitingNetworkImage);
+
+                var doneImage = new Image
+                {
+                    HeightRequest = 25,
+                    Margin = new Thickness(0),
+                    VerticalOptions = LayoutOptions.Center,
+                    Source = "done_icon_dark.png"
+                };
+                // The done icon has no tap recognizer. It shows whenever BesoinSynchro is false,
+                // and it does not depend on the error or waiting flags.
+                doneImage.SetBinding(VisualElement.IsVisibleProperty, new Binding("BesoinSynchro", converter: new InverseBooleanConverter()));
+                statusGrid.Children.Add(doneImage);
+
+                actionsGrid.Children.Add(statusGrid);
+                actionsLayout.Children.Add(actionsGrid);
+                rowGrid.Children.Add(actionsLayout);
+
+                viewCell.View = rowGrid;
+                return viewCell;
+            }
+
+            /// <summary>
+            /// The command resolves against the given source, here the page, while the parameter
+            /// "." is the row's own binding context. The command therefore receives the tapped
+            /// item.
+            /// </summary>
+            private static TapGestureRecognizer CreateTap(string commandPath, object source)
+            {
+                var tap = new TapGestureRecognizer();
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(commandPath, source: source));
+                tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+                return tap;
+            }
+
+            private object FindReference(string name)
+            {
+                // The page registers its x:Name in its own name scope.
+                var found = page.FindByName(name);
+                if (found != null)
+                    return found;
+                throw new InvalidOperationException("Can not find the object referenced by `" + name + "`");
+            }
         }
     }
 }
