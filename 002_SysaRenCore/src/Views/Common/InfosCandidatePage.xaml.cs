@@ -142,7 +142,7 @@ namespace SysaRen.Core.Views.Common
 			EntryMail = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
 			EntryIdentity = new Entry { HorizontalOptions = LayoutOptions.FillAndExpand };
 
-			SetBinding(TitleProperty, "FullName");
+			this.SetBinding(TitleProperty, "FullName");
 			ControlTemplate = (ControlTemplate)Application.Current.Resources["DetailsTemplate"];
 			SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
 			Padding = Device.RuntimePlatform == Device.iOS ? new Thickness(0, 20, 0, 0) : new Thickness(0);
@@ -434,6 +434,7 @@ namespace SysaRen.Core.Views.Common
 				BackgroundColor = Color.Transparent,
 				HeightRequest = 30
 			};
+		}
 
 		#endregion
 	}

@@ -48,7 +48,7 @@ namespace SysaRen.Core.Views.Common
             // Re-runs InitializeComponent to reload resource-bound header texts; the title is
             // reset afterwards from resources.
             InitializeComponent();
-            _myViewModel.Title = Resources.Resources.Sessions_ToUpper;
+            _myViewModel.Title = SysaRen.Core.Resources.Resources.Sessions_ToUpper;
           
         }
     }

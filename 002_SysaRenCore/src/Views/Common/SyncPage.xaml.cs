@@ -67,7 +67,7 @@ namespace SysaRen.Core.Views.Common
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(TitleProperty, "MyTitle");
+            this.SetBinding(TitleProperty, "MyTitle");
             ControlTemplate = (ControlTemplate)FindAppResource("MainTemplate");
             SetValue(Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.UseSafeAreaProperty, true);
 
