@@ -538,7 +538,7 @@ namespace SysaRen.Core.Views.Common
                 FontSize = smallFontSize
             });
 
-            mainStack.Children.Add(CreateSendByEmailLabel());
+            mainStack.Children.Add(CreateSendByEmailButton());
             infosStackLayout.Children.Add(mainStack);
 
             grid.Children.Add(infosStackLayout);
@@ -615,15 +615,13 @@ namespace SysaRen.Core.Views.Common
         /// <summary>
         /// Shown with the file sizes of an expanded row: exports that row's files by e-mail.
         /// </summary>
-        private Label CreateSendByEmailLabel()
+        private Button CreateSendByEmailButton()
         {
-            var label = new Label { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label)), TextColor = TabAccentColor };
-            label.SetBinding(Label.TextProperty, GetResxBinding("SendByEmail"));
-            var tap = new TapGestureRecognizer();
-            tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.SendByEmailCommand", source: listViewTransferts));
-            tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
-            label.GestureRecognizers.Add(tap);
-            return label;
+            var button = new Button { FontSize = Device.GetNamedSize(NamedSize.Small, typeof(Button)), TextColor = TabAccentColor, BackgroundColor = Color.Transparent, HorizontalOptions = LayoutOptions.Start };
+            button.SetBinding(Button.TextProperty, GetResxBinding("SendByEmail"));
+            button.SetBinding(Button.CommandProperty, new Binding("BindingContext.SendByEmailCommand", source: listViewTransferts));
+            button.SetBinding(Button.CommandParameterProperty, new Binding("."));
+            return button;
         }
 
         private static BindingBase GetResxBinding(string key)
@@ -801,7 +799,7 @@ namespace SysaRen.Core.Views.Common
 
             filesLabel.FormattedText = filesText;
             filesLayout.Children.Add(filesLabel);
-            filesLayout.Children.Add(CreateSendByEmailLabel());
+            filesLayout.Children.Add(CreateSendByEmailButton());
             detailsLayout.Children.Add(filesLayout);
 
             grid.Children.Add(detailsLayout);
