@@ -268,8 +268,9 @@ namespace SysaRen.Core.Views.Common
         private static object FindAppResource(string key)
         {
             // Throws if the key is absent from the application resources, so page construction
-            // fails.
-            return Application.Current.Resources[key];
+            // fails. TryGetValue also searches merged dictionaries inside merged dictionaries,
+            // where the colours are; the indexer does not.
+            return Application.Current.Resources.TryGetValue(key, out var value) ? value : throw new System.Collections.Generic.KeyNotFoundException(key);
         }
 
         private static BindingBase Translate(string key)
