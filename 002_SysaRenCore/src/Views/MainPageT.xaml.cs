@@ -73,7 +73,7 @@ namespace SysaRen.Core.Views
         {   
             // Unsubscribing on disappear means messages sent while another page covers this shell
             // are dropped.
-            MessagingCenter.Unsubscribe<string>(this, "OnElementClicked");
+            MessagingCenter.Unsubscribe<string, Object>(this, "OnElementClicked");
             MessagingCenter.Unsubscribe<MasterPage>(this, "OnMasterPageRefresh");
             MessagingCenter.Unsubscribe<App>(this, "AskIfSureToGoback");
             MessagingCenter.Unsubscribe<App>(this, "SetToMainMenuPage");
