@@ -19,6 +19,7 @@ using SysaRen.Stubs.Android;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Switch = Xamarin.Forms.Switch;
 
 namespace SysaRen.Device
 {
@@ -346,7 +347,7 @@ namespace SysaRen.Device
                     return verb switch
                     {
                         "tap" => Tap(item),
-                        "type" => Type(item, text),
+                        "type" => TypeText(item, text),
                         "pick" => Pick(item, text),
                         _ => Check(item),
                     };
@@ -382,7 +383,7 @@ namespace SysaRen.Device
             }
         }
 
-        string Type(Item item, string text)
+        string TypeText(Item item, string text)
         {
             if (!(item.Element is InputView input)) throw new ArgumentException($"element {item.N} takes no typing");
             if (input.IsReadOnly) return $"element {item.N} is read-only: nothing happens";
