@@ -153,7 +153,7 @@ namespace SysaRen.Device
                         var kind = input is Editor ? "editor" : input is SearchBar ? "search" : "entry";
                         var value = input.Text ?? "";
                         if (input is Entry entry && entry.IsPassword) value = new string('*', value.Length);
-                        Add(input, depth, disabled, kind, (string.IsNullOrEmpty(input.Placeholder) ? "" : $"\"{Flat(input.Placeholder)}\": ") + Flat(value));
+                        Add(input, depth, disabled, kind + Quoted(input.Placeholder), Flat(value));
                         return;
                     case Button button:
                         Add(button, depth, disabled, "button", string.IsNullOrEmpty(button.Text) ? "image " + ImageName(button.ImageSource) : Flat(button.Text));
@@ -164,7 +164,7 @@ namespace SysaRen.Device
                     case Picker picker:
                         var selected = picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "(none)";
                         var choices = picker.Items.Count <= 8 ? "  {" + string.Join(" | ", picker.Items) + "}" : $"  {{{picker.Items.Count} items}}";
-                        Add(picker, depth, disabled, "picker", (string.IsNullOrEmpty(picker.Title) ? "" : $"\"{Flat(picker.Title)}\": ") + selected + choices);
+                        Add(picker, depth, disabled, "picker" + Quoted(picker.Title), selected + choices);
                         return;
                     case DatePicker datePicker:
                         Add(datePicker, depth, disabled, "date", datePicker.Date.ToString(datePicker.Format));
@@ -304,6 +304,8 @@ namespace SysaRen.Device
                 default: return "(picture)";
             }
         }
+
+        static string Quoted(string s) => string.IsNullOrEmpty(s) ? "" : $" \"{Flat(s)}\"";
 
         static string Join(IEnumerable<string> parts) => string.Join(" | ", parts.Where(p => !string.IsNullOrWhiteSpace(p)));
 
