@@ -142,7 +142,8 @@ namespace SysaRen.Device
                         var parts = new List<string>();
                         var inner = new List<Element>();
                         Collect(view, parts, inner, true);
-                        Add(view, depth, disabled, "tap", Join(parts));
+                        var summary = Join(parts);
+                        Add(view, depth, disabled, "tap", summary.Length > 0 ? summary : $"({view.GetType().Name.ToLowerInvariant()})");
                         foreach (var i in inner) Walk(i, depth + 1, disabled);
                         return;
                     case Label label:

@@ -360,6 +360,9 @@ namespace SysaRen.Device
         {
             switch (item.Element)
             {
+                // A tap gesture on the row's view takes the touch before the list does.
+                case ViewCell cell when cell.View != null && ScreenReader.Taps(cell.View).Any():
+                    return App(() => { foreach (var tap in ScreenReader.Taps(cell.View).ToList()) tap.SendTapped(cell.View); });
                 case Cell cell:
                     return App(() => item.List.NotifyRowTapped(item.Row, cell));
                 case Button button:
