@@ -22,9 +22,10 @@ namespace SysaRen.Device
             }
 
             Print($"SysaRen on a {(tablet ? "tablet" : "phone")}, data in {Path.GetFullPath(data)}; {Help}");
+            // An open alert is part of the screen, so it is printed with the screen.
             using var phone = Phone.Start(tablet, data, Print, line =>
             {
-                Print(line);
+                if (!line.StartsWith("!!", StringComparison.Ordinal)) Print(line);
                 if (line.StartsWith("[closed]", StringComparison.Ordinal)) Environment.Exit(0);
             });
             Print(phone.Screen);
