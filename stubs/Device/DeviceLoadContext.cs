@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Loader;
 
 namespace SysaRen.Device
@@ -12,22 +13,23 @@ namespace SysaRen.Device
     internal sealed class DeviceLoadContext : AssemblyLoadContext
     {
         readonly string folder;
-        readonly Dictionary<string, string> platform = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        readonly string shared = Path.GetFullPath(Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "..", ".."));
+        readonly Dictionary<string, string> trusted = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public DeviceLoadContext(string folder) : base("SysaRen device")
         {
-            this.folder = Path.TrimEndingDirectorySeparator(Path.GetFullPath(folder)) + Path.DirectorySeparatorChar;
-            // The trusted platform assemblies are .NET's and the app's; .NET's are those outside the app's folder.
+            this.folder = folder;
             foreach (var path in ((string)AppContext.GetData("TRUSTED_PLATFORM_ASSEMBLIES") ?? "").Split(Path.PathSeparator))
                 if (path.Length > 0)
-                    platform[Path.GetFileNameWithoutExtension(path)] = path;
+                    trusted[Path.GetFileNameWithoutExtension(path)] = path;
         }
 
+        /// <summary>.NET's own assemblies (its shared frameworks) stay shared; the app's are loaded again.</summary>
         protected override Assembly Load(AssemblyName name)
         {
-            if (platform.TryGetValue(name.Name, out var path))
-                return path.StartsWith(folder, StringComparison.Ordinal) ? LoadFromAssemblyPath(path) : null;
-            path = Path.Combine(folder, name.Name + ".dll");
+            if (trusted.TryGetValue(name.Name, out var path))
+                return path.StartsWith(shared, StringComparison.Ordinal) ? null : LoadFromAssemblyPath(path);
+            path = Path.Combine(folder, name.CultureName ?? "", name.Name + ".dll");
             return File.Exists(path) ? LoadFromAssemblyPath(path) : null;
         }
     }
