@@ -13,7 +13,7 @@ namespace SysaRen.Device
     internal sealed class DeviceLoadContext : AssemblyLoadContext
     {
         readonly string folder;
-        readonly string shared = Path.GetFullPath(Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "..", ".."));
+        readonly string shared = Path.GetFullPath(Path.Combine(RuntimeEnvironment.GetRuntimeDirectory(), "..", "..")) + Path.DirectorySeparatorChar;
         readonly Dictionary<string, string> trusted = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
         public DeviceLoadContext(string folder) : base("SysaRen device")
