@@ -14,6 +14,7 @@ namespace SysaRen.Stubs.Android
         static DeviceState()
         {
             DataFolder = Path.Combine(Path.GetTempPath(), "SysaRen.Device");
+            System.Net.Http.HttpClient.DefaultProxy = new DeviceNetwork();
         }
 
         /// <summary>The app's data folder; also the process's HOME (Documents/, files/, cache/ under it).</summary>
