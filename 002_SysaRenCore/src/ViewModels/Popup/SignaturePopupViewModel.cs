@@ -109,9 +109,9 @@ namespace SysaRen.Core.ViewModels.Popup
             // Outside French, the country comes first and the date reads "1990, May 3". In French,
             // the date comes first as "3 May 1990". Month names follow the current culture.
             if (await Settings.GetLocalizationAsync() != Constants.LocalizationFrFr)
-                _bornLibelle = string.Format(ResxHelper.GetString("BornIn_Formatted"), pays.Libelle, _candidat.DateNaissance.ToString("yyyy, MMMM d"));
+                BornLibelle = string.Format(ResxHelper.GetString("BornIn_Formatted"), pays.Libelle, _candidat.DateNaissance.ToString("yyyy, MMMM d"));
             else
-                _bornLibelle = string.Format(ResxHelper.GetString("BornIn_Formatted"), _candidat.DateNaissance.ToString("d MMMM yyyy"), pays.Libelle);
+                BornLibelle = string.Format(ResxHelper.GetString("BornIn_Formatted"), _candidat.DateNaissance.ToString("d MMMM yyyy"), pays.Libelle);
 
             var nationalite = await App.Database.GetNationaliteAsync(candidate.IdNationalite);
             NationaliteLibelle = Helpers.ResxHelper.GetString("Nationality") + ": " + nationalite.Libelle;
