@@ -85,6 +85,21 @@ namespace SysaRen.Stubs.Android
         {
             var data = intent.Data;
             DeviceOutput.Write(data?.FilePath != null ? "[open] " + data.FilePath : "[uri] " + data);
+            AwayAndBack();
+        }
+
+        /// <summary>Another app's screen comes in front (the activity pauses and stops); the user comes back (it starts and resumes).</summary>
+        internal static void AwayAndBack()
+        {
+            var activity = Current;
+            MainLooper.Post(() =>
+            {
+                if (activity == null || activity != Current) return;
+                activity.PerformPause();
+                activity.PerformStop();
+                activity.PerformStart();
+                activity.PerformResume();
+            });
         }
 
         internal static void Clear() => stack.Clear();

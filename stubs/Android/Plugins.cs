@@ -57,8 +57,8 @@ namespace Xamarin.Essentials
 {
     public static class Platform
     {
-        /// <summary>On Android this gives Essentials the activity; the stand-in's Essentials needs none.</summary>
-        public static void Init(Activity activity, Bundle bundle) { }
+        /// <summary>On Android this gives Essentials the activity, from which it starts other apps' screens.</summary>
+        public static void Init(Activity activity, Bundle bundle) => Launcher.AwayAndBack = SysaRen.Stubs.Android.ActivityHost.AwayAndBack;
 
         /// <summary>On Android this completes Essentials' pending permission requests; the stand-in's complete at once.</summary>
         public static void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults) { }

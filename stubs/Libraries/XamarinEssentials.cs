@@ -131,11 +131,15 @@ namespace Xamarin.Essentials
 
     public static class Launcher
     {
+        /// <summary>Set by the platform (Platform.Init): the viewer or browser comes in front of the app, and the user comes back.</summary>
+        public static Action AwayAndBack { get; set; }
+
         /// <summary>A file URI opens the file in the device's viewer; any other URI opens in the browser.</summary>
         public static Task OpenAsync(string uri)
         {
             var parsed = new Uri(uri);
             DeviceOutput.Write(parsed.IsFile ? $"[open] {parsed.LocalPath}" : $"[uri] {uri}");
+            AwayAndBack?.Invoke();
             return Task.CompletedTask;
         }
     }

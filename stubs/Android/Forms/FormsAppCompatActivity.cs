@@ -37,6 +37,7 @@ namespace Xamarin.Forms.Platform.Android
             if (!sleeping) return;
             sleeping = false;
             application.SendResume();
+            pages.Resume();
         }
 
         protected override void OnPause()
@@ -44,6 +45,7 @@ namespace Xamarin.Forms.Platform.Android
             base.OnPause();
             if (application == null) return;
             sleeping = true;
+            pages.Pause();
             application.SendSleep();
         }
 

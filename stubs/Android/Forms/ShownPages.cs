@@ -1,5 +1,5 @@
 // Stand-in for what Xamarin.Forms.Platform.Android's page renderers do when pages come on and off the screen:
-// a page gets Appearing when it is shown and Disappearing when it stops being shown. Shown are the top modal
+// a page gets Appearing when it is shown and Disappearing when it stops being shown (or the activity pauses). Shown are the top modal
 // page (else the main page) and, inside it, a flyout page's flyout and detail and a navigation or tabbed page's
 // current page.
 using System.Collections.Generic;
@@ -31,6 +31,22 @@ namespace SysaRen.Stubs.Android
                 active = value;
                 Refresh();
             }
+        }
+
+        /// <summary>
+        /// AppCompat's default (SendDisappearingEventOnPause, SendAppearingEventOnResume): while the activity is
+        /// paused, the pages shown inside a navigation page have disappeared.
+        /// </summary>
+        public void Pause()
+        {
+            foreach (var page in shown.Where(p => p.Parent is NavigationPage).ToList())
+                page.SendDisappearing();
+        }
+
+        public void Resume()
+        {
+            foreach (var page in shown.Where(p => p.Parent is NavigationPage).ToList())
+                page.SendAppearing();
         }
 
         void Refresh()
