@@ -594,6 +594,8 @@ namespace SysaRen.Core.Services
                         candidate.CodeCandidat_IsEdited = candidateTransfert.CodeCandidat_IsEdited;
                         candidate.DateNaissance = candidateTransfert.DateNaissance;
                         candidate.DateNaissance_IsEdited = candidateTransfert.DateNaissance_IsEdited;
+                        candidate.EtatCivilMisAJour = candidateTransfert.EtatCivilMisAJour;
+                        candidate.EtatCivilMisAJour_IsEdited = candidateTransfert.EtatCivilMisAJour_IsEdited;
                         candidate.Id = candidateTransfert.Id;
                         candidate.IdEpreuves = candidateTransfert.IdEpreuves;
                         candidate.IdLangue = candidateTransfert.IdLangue;
