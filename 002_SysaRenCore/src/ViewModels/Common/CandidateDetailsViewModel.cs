@@ -318,6 +318,7 @@ namespace SysaRen.Core.ViewModels.Common
             NationalityList = await App.Database.GetNationalitesAsync();
             PaysList = await App.Database.GetAllPaysAsync();
             LanguagesList = await App.Database.GetAllLangueAsync();
+            InitializeCandidateCulture();
         }
 
         /// <summary>
