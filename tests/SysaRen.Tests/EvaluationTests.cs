@@ -21,6 +21,8 @@ namespace SysaRen.Tests
             using var phone = Phone.Start();
             phone.LogIn("surveillant", "surv2026");
             phone.OpenDetails("Marie Dupont");
+            phone.Expect("picker: France ");
+            Assert.Contains("picker: Français ", phone.Screen);
             phone.TypeIn("entry: Dupont", "Dupond");
             phone.Pick(phone.Find("picker: Mme"), "M.");
             phone.TapOn("image done_icon.png");
