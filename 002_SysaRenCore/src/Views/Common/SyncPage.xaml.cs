@@ -668,11 +668,11 @@ namespace SysaRen.Core.Views.Common
             var sendLayout = new StackLayout { Orientation = StackOrientation.Horizontal };
             var sendTap = new TapGestureRecognizer();
             // The command lives on the page view model, not on the row item, so the binding
-            // reaches it through the list view's BindingContext. The row's Transfert is passed as
+            // reaches it through the list view's BindingContext. The row itself is passed as
             // the parameter, the type the command takes.
             sendTap.SetBinding(TapGestureRecognizer.CommandProperty,
                 new Binding("BindingContext.SendWithPopupCommand", source: listViewTransferts));
-            sendTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("Transfert"));
+            sendTap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
             sendLayout.GestureRecognizers.Add(sendTap);
             sendLayout.Children.Add(new Image
             {
