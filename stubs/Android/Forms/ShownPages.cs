@@ -74,9 +74,12 @@ namespace SysaRen.Stubs.Android
                 case nameof(Application.MainPage):
                 case nameof(NavigationPage.CurrentPage):
                 case nameof(FlyoutPage.Flyout):
-                case nameof(FlyoutPage.Detail):
                 case "Master":
                     Refresh();
+                    break;
+                case nameof(FlyoutPage.Detail):
+                    // The new detail's renderer attaches to the window on a later pass of the main loop, after the code that set it.
+                    MainLooper.Post(Refresh);
                     break;
             }
         }
