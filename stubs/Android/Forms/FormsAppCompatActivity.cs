@@ -18,6 +18,13 @@ namespace Xamarin.Forms.Platform.Android
         {
             Application.Current = application;
             this.application = application;
+            // As the platform's SetPage does, a new main page comes with a new navigation model: the modal pages go.
+            application.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage))
+                    for (var n = application.MainPage?.Navigation.ModalStack.Count ?? 0; n > 0; n--)
+                        application.MainPage.Navigation.PopModalAsync(false);
+            };
             pages = new ShownPages(application);
         }
 
