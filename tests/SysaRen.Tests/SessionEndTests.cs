@@ -24,6 +24,22 @@ namespace SysaRen.Tests
         }
 
         [Fact]
+        public async Task LogOut_StopsTheInactivityCheck()
+        {
+            await using var server = await CentreServer.StartAsync();
+            using var phone = Phone.Start();
+            phone.LogIn("surveillant", "surv2026");
+            phone.Menu();
+            phone.TapOn("Log out");
+            phone.Expect("== LoginPage");
+            phone.Invoke("SysaRen.App", "LastActiveTime", DateTime.Now.AddHours(-2));
+            System.Threading.Thread.Sleep(2500);
+            phone.Show();
+            dynamic application = phone.Invoke("Xamarin.Forms.Application", "Current");
+            Assert.Equal(1, (int)application.MainPage.Navigation.ModalStack.Count);
+        }
+
+        [Fact]
         public async Task Inactivity_LogsOutAfterTheInactivityTime()
         {
             await using var server = await CentreServer.StartAsync();

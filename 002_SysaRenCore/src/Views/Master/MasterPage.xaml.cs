@@ -73,6 +73,7 @@ namespace SysaRen.Core.Views.Master
             App.CandidateListIsInitialized = false;
             // Set value of variables
             App.UserIsLoggedOut = true;
+            DependencyService.Get<Services.Interfaces.IInactivityCheckService>().StopInactivtyCheck();
             QuatavioDataService.Instance.PhotoIsLoaded = false;
             // A fresh navigation stack is built with the login page matching the device, then
             // shown modally.

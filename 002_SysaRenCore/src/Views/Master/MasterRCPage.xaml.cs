@@ -67,6 +67,7 @@ namespace SysaRen.Core.Views.Master
                 App.IsComingFromSession = false;
                 App.CandidateListIsInitialized = false;
                 App.UserIsLoggedOut = true;
+                DependencyService.Get<Services.Interfaces.IInactivityCheckService>().StopInactivtyCheck();
                 QuatavioDataService.Instance.PhotoIsLoaded = false;
                 App.NavPage = new NavigationPage(new LoginPage(true));
                 Application.Current.MainPage.Navigation.PushModalAsync(App.NavPage);
