@@ -47,9 +47,9 @@ namespace SysaRen.Core.Helpers
                 cultureInfo?.Name == Constants.LocalizationFrFr
                     ? Constants.LocalizationFrFr
                     : Constants.LocalizationDefault);
+            CurrentCulture = cultureInfo;
             Device.BeginInvokeOnMainThread(() =>
             {
-                CurrentCulture = cultureInfo;
                 localize.SetLocale(cultureInfo);
                 Translator.Instance.Invalidate();
             });
