@@ -285,16 +285,6 @@ namespace SysaRen.Tests
             phone.Expect("== SyncPage");
         }
 
-        /// <summary>Taps the first element holding <paramref name="element"/> at or under the line holding <paramref name="row"/>.</summary>
-        public static void TapIn(this Phone phone, string row, string element)
-        {
-            var lines = phone.Screen.Split('\n');
-            var at = Array.FindIndex(lines, l => l.Contains(row));
-            var line = lines.Skip(Math.Max(at, 0)).FirstOrDefault(l => l.Contains(element));
-            Assert.True(at >= 0 && line != null, $"no \"{element}\" in row \"{row}\" on\n{phone.Screen}");
-            phone.Tap(int.Parse(line.TrimStart().Substring(1, line.TrimStart().IndexOf(']') - 1)));
-        }
-
         /// <summary>The screen line holding the text.</summary>
         public static string Line(this Phone phone, string text) => phone.Screen.Split('\n').FirstOrDefault(l => l.Contains(text)) ?? "";
 
