@@ -22,7 +22,8 @@ namespace SysaRen.Stubs.Android
         public void BeginInvokeOnMainThread(Action action) => MainLooper.Post(action);
         public void StartTimer(TimeSpan interval, Func<bool> callback) => MainLooper.StartTimer(interval, callback);
         public Ticker CreateTicker() => new LooperTicker();
-        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+        // The app's own assemblies: those of the load context the device runs it in, as a process holds only its own.
+        public Assembly[] GetAssemblies() => System.Linq.Enumerable.ToArray(System.Runtime.Loader.AssemblyLoadContext.GetLoadContext(typeof(HeadlessPlatformServices).Assembly).Assemblies);
         public void OpenUriAction(Uri uri) => DeviceOutput.Write("[uri] " + uri);
         public void QuitApplication() => global::Android.OS.Process.KillProcess(global::Android.OS.Process.MyPid());
 
