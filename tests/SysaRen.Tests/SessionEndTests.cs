@@ -69,12 +69,6 @@ namespace SysaRen.Tests
             await using var server = await CentreServer.StartAsync();
             using var phone = Phone.Start();
             phone.LogIn("surveillant", "surv2026");
-            // Right after the log-in the app's current page is the shell, whose back does nothing: the main menu is
-            // reached again through a page.
-            phone.TapOn("Documents");
-            phone.Expect("DocumentsPage");
-            phone.Back();
-            phone.Expect("== MainMenuPage");
             phone.Back();
             phone.Expect("!! alert: Do you want to close the application? [Yes] [No]");
             phone.Answer("No");
@@ -109,7 +103,8 @@ namespace SysaRen.Tests
             phone.Back();
             phone.Expect("== CANDIDATES · CandidatesPage");
             phone.TapOn("Marie Dupont");
-            phone.Expect("CandidateDetailsPage");
+            // The title comes once the page listens for back.
+            phone.Expect("== Marie Dupont · CandidateDetailsPage");
             phone.Back();
             phone.Expect("== CANDIDATES · CandidatesPage");
             phone.TapOn("search_icon.png");

@@ -350,20 +350,17 @@ namespace SysaRen.Core.ViewModels.Common
             {                
                 if (App.CurrentUser.ProfilGestionnaireCentre)
                 {
-                    App.NavPage = new NavigationPage(new Views.RespCentre.MainRCPage());
-                    Application.Current.MainPage = App.NavPage;
+                    Application.Current.MainPage = new NavigationPage(new Views.RespCentre.MainRCPage());
                 }
                 else
                 {
                     if (!App.IsTablet)
                     {
-                        App.NavPage = new NavigationPage(new Views.MainPage());
-                        Application.Current.MainPage = App.NavPage;
+                        Application.Current.MainPage = new NavigationPage(new Views.MainPage());
                     }
                     else
                     {
-                        App.NavPage = new NavigationPage(new Views.MainPageT());
-                        Application.Current.MainPage = App.NavPage;
+                        Application.Current.MainPage = new NavigationPage(new Views.MainPageT());
                     }
                 }
             }
