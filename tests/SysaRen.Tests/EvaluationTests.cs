@@ -135,6 +135,28 @@ namespace SysaRen.Tests
             Assert.Equal(new int?[] { 3, 4, 5, 3, 1 }, sent);
         }
 
+        [Fact]
+        public async Task Evaluation_MailTypedInTheMissingMailForm_IsSavedThenSignedAndTheOralTestOpens()
+        {
+            await using var server = await CentreServer.StartAsync();
+            using var phone = Phone.Start();
+            phone.LogIn("examinateur", "exam2026");
+            phone.OpenSession("- B1-EO");
+            phone.TapOn("Mrs Giulia Rossi");
+            phone.Expect("[toast] You must enter the candidate's e-mail address first.");
+            phone.Expect("InfosCandidatePage");
+            phone.Type(phone.Find("label: Email") + 1, "giulia.rossi@example.org");
+            phone.TapOn("image done_icon.png");
+            phone.Answer("Yes");
+            phone.Expect("CandidatesPage");
+
+            phone.TapOn("Mrs Giulia Rossi");
+            phone.Expect("SignaturePopup");
+            Assert.Contains("label: giulia.rossi@example.org", phone.Screen);
+            phone.SignAndValidate();
+            phone.Expect("Giulia Rossi · EpreuveDetailsPage");
+        }
+
         #endregion
 
         #region rules
@@ -171,6 +193,25 @@ namespace SysaRen.Tests
                 Assert.Contains(field + "\n", phone.Screen + "\n");
             }
             Assert.False(Directory.Exists(server.Received));
+        }
+
+        [Fact]
+        public async Task CandidateDetails_Save_OfACandidateWithoutMailOrNumber_SavesOrAsksForTheNumber()
+        {
+            await using var server = await CentreServer.StartAsync();
+            using var phone = Phone.Start();
+            phone.LogIn("polyvalent", "both2026");
+            phone.OpenDetails("Wei Li");
+            phone.TypeIn("entry: Wei", "Weiming");
+            phone.TapOn("image done_icon.png");
+            phone.Answer("Yes");
+            phone.Expect("Mr Weiming Li |");
+
+            phone.OpenDetails("Mei Wang", fromList: true);
+            phone.TypeIn("entry: Wang", "Wong");
+            phone.TapOn("image done_icon.png");
+            phone.Answer("Yes");
+            phone.Expect("The passport or ID card number cannot be empty.");
         }
 
         [Fact]

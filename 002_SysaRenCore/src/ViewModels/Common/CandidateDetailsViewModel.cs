@@ -897,10 +897,10 @@ namespace SysaRen.Core.ViewModels.Common
                 {
                     App.CandidateListIsInitialized = false;
                     //Trim datas for text only
-                    _candidateWhenQuitting.Mail = _candidateWhenQuitting.Mail.Trim();
+                    _candidateWhenQuitting.Mail = _candidateWhenQuitting.Mail?.Trim();
                     _candidateWhenQuitting.Nom = _candidateWhenQuitting.Nom.Trim();
                     _candidateWhenQuitting.Prenom = _candidateWhenQuitting.Prenom.Trim();
-                    _candidateWhenQuitting.NumeroIdentite = _candidateWhenQuitting.NumeroIdentite.Trim();
+                    _candidateWhenQuitting.NumeroIdentite = _candidateWhenQuitting.NumeroIdentite?.Trim();
 
                     var error = CheckCandidateInfos(_candidateWhenQuitting);
                     if (string.IsNullOrEmpty(error))
@@ -1119,10 +1119,10 @@ namespace SysaRen.Core.ViewModels.Common
             {
                 return true;
             }
-            _candidateWhenQuitting.Mail = _candidateWhenQuitting.Mail.Trim();
+            _candidateWhenQuitting.Mail = _candidateWhenQuitting.Mail?.Trim();
             _candidateWhenQuitting.Nom = _candidateWhenQuitting.Nom.Trim();
             _candidateWhenQuitting.Prenom = _candidateWhenQuitting.Prenom.Trim();
-            _candidateWhenQuitting.NumeroIdentite = _candidateWhenQuitting.NumeroIdentite.Trim();
+            _candidateWhenQuitting.NumeroIdentite = _candidateWhenQuitting.NumeroIdentite?.Trim();
             if (string.IsNullOrEmpty(_candidateWhenQuitting.Prenom) || string.IsNullOrEmpty(_candidateWhenQuitting.Nom))
             {
                 await Application.Current.MainPage.DisplayAlert(ResxHelper.GetString("Warning"), 
