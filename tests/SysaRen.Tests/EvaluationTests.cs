@@ -89,6 +89,9 @@ namespace SysaRen.Tests
             phone.SignAndValidate();
 
             Assert.Equal(new[] { "photo.jpg", "retour.json", "signature.png" }, server.Files("3_TCF-CE"));
+            // The form left before the signature does not react to its sending.
+            Thread.Sleep(500);
+            Assert.DoesNotContain(phone.Output, l => l.Contains("the sheet is read-only"));
             Assert.Equal("CN7788", (string)server.Retour("3_TCF-CE")["candidat"]["numero_identite"]);
             AssertPortraitCrop(Path.Combine(server.Received, "3_TCF-CE", "photo.jpg"));
         }
@@ -193,6 +196,20 @@ namespace SysaRen.Tests
                 Assert.Contains(field + "\n", phone.Screen + "\n");
             }
             Assert.False(Directory.Exists(server.Received));
+
+            // A test started from a sheet that cannot be saved: once the sheet is put right, the test starts.
+            phone.TypeIn("entry: Marie", "");
+            phone.TapOn("button: TESTS");
+            phone.TapOn("image edit_icon.png");
+            phone.Answer("Yes");
+            phone.Answer("OK");
+            Assert.Contains("!! alert: Warning / The first name and the last name cannot be empty.", phone.Screen);
+            phone.Answer("OK");
+            phone.TapOn("button: Information");
+            phone.Type(phone.Find("label: FIRST NAME") + 1, "Marie");
+            phone.TapOn("button: TESTS");
+            phone.TapOn("image edit_icon.png");
+            phone.Expect("SignaturePopup");
         }
 
         [Fact]
@@ -254,6 +271,10 @@ namespace SysaRen.Tests
             Assert.DoesNotContain(souza.Skip(1), l => l.Contains("edit_icon"));
             phone.TapOn("Mr Pedro Souza");
             Assert.Contains("CandidatesPage", phone.Screen);
+            // The sort popup still closes once a sort is chosen.
+            phone.TapOn("more_icon.png");
+            phone.TapOn("Sort by first name");
+            phone.Expect("== 2612 - TCF - TCF-CE · CandidatesPage");
 
             // A photo the test does not require is asked for; Cancel stops, No goes on to the signature.
             phone.TapOn("Mrs Marie Dupont");
@@ -274,6 +295,25 @@ namespace SysaRen.Tests
             Thread.Sleep(500);
             Assert.False(Directory.Exists(server.Received));
             Assert.Contains("edit_icon.png", phone.Line("Mrs Marie Dupont", 1));
+        }
+
+        [Fact]
+        public async Task Evaluation_RefusedInLandscape_LetsTheListShowTheNextSending()
+        {
+            await using var server = await CentreServer.StartAsync();
+            using var phone = Phone.Start();
+            phone.LogIn("surveillant", "surv2026");
+            phone.OpenSession("- TCF-CE");
+            phone.Net(false);
+            phone.TapOn("Mrs Marie Dupont");
+            phone.SignAndValidate();
+            phone.Expect("image upload_icon.png");
+            phone.Landscape(true);
+            phone.TapOn("Mrs Mei Wang");
+            phone.Expect("[toast] Hold the device in portrait mode to take the photo.");
+            phone.Landscape(false);
+            phone.Net(true);
+            phone.Expect("row: M | D | image done_icon_dark.png");
         }
 
         [Fact]
@@ -332,6 +372,16 @@ namespace SysaRen.Tests
             phone.Answer("Yes");
             Assert.Contains("picker: (none)", phone.Line("Task 1 level", 1));
             Assert.Contains("END THE TEST (disabled)", phone.Screen);
+
+            // The side menu asks too, and after a No the same entry asks again.
+            foreach (var time in new[] { 1, 2 })
+            {
+                phone.Menu();
+                phone.TapOn("SESSIONS");
+                Assert.Contains("!! alert: Are you sure you want to leave the oral test?", phone.Screen);
+                phone.Answer("No");
+            }
+            Assert.Contains("EpreuveDetailsPage", phone.Screen);
 
             // Leaving asks; the next candidate's oral page starts afresh (the subject shown above does not keep this one's state).
             phone.Back();

@@ -28,10 +28,12 @@ namespace SysaRen.Tests
             phone.Back();
             phone.TapOn("edit_icon.png");
             phone.Expect("InfosCandidatePage");
+            PasteIntoTheFirstName(phone);
             phone.TapOn("back_arrow_icon.png");
             phone.Expect(candidates);
             phone.TapOn(detailsTap);
             phone.Expect(details);
+            PasteIntoTheFirstName(phone);
 
             phone.Menu();
             phone.TapOn("DOCUMENTS");
@@ -39,6 +41,14 @@ namespace SysaRen.Tests
             phone.Menu();
             phone.TapOn("Pending transfers");
             phone.Expect("SyncPage");
+        }
+
+        /// <summary>A pasted first name longer than 50 letters, with a digit among the first 50, leaves the name as it was.</summary>
+        static void PasteIntoTheFirstName(Phone phone)
+        {
+            var n = phone.Find("label: FIRST NAME") + 1;
+            phone.Type(n, "Youssef2" + new string('e', 60));
+            Assert.Contains($"[{n}] entry: Youssef\n", phone.Screen);
         }
     }
 }

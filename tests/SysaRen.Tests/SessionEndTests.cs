@@ -133,10 +133,12 @@ namespace SysaRen.Tests
             Assert.True(phone.IsClosed);
         }
 
-        [Fact]
-        public async Task MinimumVersion_AboveTheApp_AlertsRedirectsToTheStoreAndCloses()
+        [Theory]
+        [InlineData("2.0")]
+        [InlineData("1.0.1")]
+        public async Task MinimumVersion_AboveTheApp_AlertsRedirectsToTheStoreAndCloses(string minimum)
         {
-            await using var server = await CentreServer.StartAsync(data => data["version_application_min"] = "2.0");
+            await using var server = await CentreServer.StartAsync(data => data["version_application_min"] = minimum);
             using var phone = Phone.Start();
             phone.LogIn("surveillant", "surv2026", null);
             phone.Expect("!! alert: Information / A new version of the application must be downloaded to continue. [OK]", 30000);

@@ -43,19 +43,21 @@ namespace SysaRen.Tests
             Assert.Contains("== LoginPage", phone.Screen);
         }
 
-        [Fact]
-        public async Task LogIn_Offline_UsesTheUserOfTheLastDownload()
+        [Theory]
+        [InlineData("exam2026")]
+        [InlineData("exâm2026")]
+        public async Task LogIn_Offline_UsesTheUserOfTheLastDownload(string password)
         {
             var folder = NewDataFolder();
-            await using (var server = await CentreServer.StartAsync())
+            await using (var server = await CentreServer.StartAsync(data => data["utilisateurs"][0]["mot_de_passe"] = password))
             using (var phone = Phone.Start(dataFolder: folder))
-                phone.LogIn("examinateur", "exam2026");
+                phone.LogIn("examinateur", password);
 
             using (var phone = Phone.Start(dataFolder: folder))
             {
                 phone.LogIn("examinateur", "wrong", null);
                 phone.Expect("The password is invalid.");
-                phone.LogIn("examinateur", "exam2026");
+                phone.LogIn("examinateur", password);
                 // The menu's download fails and the data of the last download stays.
                 phone.Expect("[toast] An error occurred while loading the data.");
                 phone.TapOn("SESSIONS");

@@ -101,6 +101,31 @@ namespace SysaRen.Tests
         }
 
         [Fact]
+        public async Task SyncPage_SendAll_GoesOnWhenTheCentreManagerLogsOut_AndEnds()
+        {
+            await using var server = await CentreServer.StartAsync();
+            var folder = SignOffline("Marie Dupont");
+            using var phone = Phone.Start(dataFolder: folder);
+            phone.LogIn("responsable", "resp2026", "SyncPage");
+            phone.Expect("Pending | 1");
+
+            using (var silent = new SilentServer())
+            {
+                phone.PointServiceAt(silent.Url);
+                var sendAll = Task.Run(() => phone.TapOn("button: Send all"));
+                Assert.True(phone.Peek("Sending 1 of 1"), phone.Screen);
+                var menu = Task.Run(() => phone.Menu());
+                Assert.True(phone.Peek("Log out"), phone.Screen);
+                var logOut = Task.Run(() => phone.TapOn("Log out"));
+                Assert.True(phone.Peek("== LoginPage"), phone.Screen);
+                silent.Dispose();
+                await Task.WhenAll(sendAll, menu, logOut);
+            }
+
+            Assert.False((bool)phone.Invoke("SysaRen.App", "IsBusy"));
+        }
+
+        [Fact]
         public async Task SignatureOnline_IsAmongTheSentWithItsDate_AndOnTheServer()
         {
             await using var server = await CentreServer.StartAsync();

@@ -17,7 +17,7 @@ namespace SysaRen.Core.Helpers
             symmetricKey.IV = rfc2898DeriveBytes.GetBytes(symmetricKey.BlockSize / 8);
 
             var encryptor = symmetricKey.CreateEncryptor();
-            var plainText = Encoding.ASCII.GetBytes(text);
+            var plainText = Encoding.UTF8.GetBytes(text);
             var returnedValue = encryptor.TransformFinalBlock(plainText, 0, plainText.Length);
             return Convert.ToBase64String(returnedValue);
         }
@@ -33,7 +33,7 @@ namespace SysaRen.Core.Helpers
             symmetricKey.IV = rfc2898DeriveBytes.GetBytes(symmetricKey.BlockSize / 8);
             var decryptor = symmetricKey.CreateDecryptor();
             var returnedValue = decryptor.TransformFinalBlock(encText, 0, encText.Length);
-            return Encoding.ASCII.GetString(returnedValue);
+            return Encoding.UTF8.GetString(returnedValue);
         }
     }
 }

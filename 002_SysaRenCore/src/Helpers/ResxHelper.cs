@@ -13,7 +13,16 @@ namespace SysaRen.Core.Helpers
     [ContentProperty("Text")]
     public class ResxHelper : IMarkupExtension<BindingBase>
     {
-        public static event EventHandler CultureChanged;
+        /// <summary>
+        /// Held weakly, so a view model that listens is not kept alive by this static event.
+        /// </summary>
+        private static readonly WeakEventManager CultureChangedManager = new WeakEventManager();
+
+        public static event EventHandler CultureChanged
+        {
+            add => CultureChangedManager.AddEventHandler(value);
+            remove => CultureChangedManager.RemoveEventHandler(value);
+        }
 
         public static CultureInfo CurrentCulture { get; private set; }
 
@@ -47,10 +56,10 @@ namespace SysaRen.Core.Helpers
                 cultureInfo?.Name == Constants.LocalizationFrFr
                     ? Constants.LocalizationFrFr
                     : Constants.LocalizationDefault);
-            CurrentCulture = cultureInfo;
+            CurrentCulture = culture;
             Device.BeginInvokeOnMainThread(() =>
             {
-                localize.SetLocale(cultureInfo);
+                localize.SetLocale(culture);
                 Translator.Instance.Invalidate();
             });
         }
@@ -76,7 +85,7 @@ namespace SysaRen.Core.Helpers
 
             await Set_ResxFile(newCulture);
 
-            CultureChanged?.Invoke(null, EventArgs.Empty);
+            CultureChangedManager.HandleEvent(null, EventArgs.Empty, nameof(CultureChanged));
         }
 
         public static string GetString(string name)

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using SysaRen.Core.Services.Interfaces;
 using SysaRen.Core.Services.Managers;
 using Xamarin.Forms;
@@ -41,13 +40,11 @@ namespace SysaRen.Core.Helpers
                     return;
                 }
                     
-                double.TryParse(currentVersionAsString, NumberStyles.Any, CultureInfo.InvariantCulture,
-                    out var currentVersionAsDouble);
-                if (currentVersionAsDouble > 0)
+                var currentVersion = ParseVersion(currentVersionAsString);
+                if (currentVersion != null)
                 {
-                    double.TryParse(minimumVersionAsString, NumberStyles.Any, CultureInfo.InvariantCulture,
-                        out var minimumVersionInServerAsDouble);
-                    if (minimumVersionInServerAsDouble >= 0 && currentVersionAsDouble < minimumVersionInServerAsDouble)
+                    var minimumVersionInServer = ParseVersion(minimumVersionAsString);
+                    if (minimumVersionInServer != null && currentVersion < minimumVersionInServer)
                     {
                         await App.NavPage.CurrentPage.DisplayAlert(ResxHelper.GetString("Information"),
                             ResxHelper.GetString("NewVersionMustBeDownloaded"), ResxHelper.GetString("OK"));
@@ -64,6 +61,17 @@ namespace SysaRen.Core.Helpers
             });
         }
 
+
+        /// <summary>
+        /// Versions compare part by part, so "1.10" is above "1.9" and "1.0.1" above "1.0"; a missing part counts as 0.
+        /// Returns null for a text that is no version.
+        /// </summary>
+        private static Version ParseVersion(string text)
+        {
+            if (!Version.TryParse(text.Contains(".") ? text : text + ".0", out var version))
+                return null;
+            return new Version(version.Major, version.Minor, Math.Max(version.Build, 0), Math.Max(version.Revision, 0));
+        }
     
         #endregion
     }

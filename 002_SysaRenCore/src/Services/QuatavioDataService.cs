@@ -192,7 +192,7 @@ namespace SysaRen.Core.Services
                     else
                     {
                         // S'il s'agit d'une erreur de connexion, alors on ne notifie pas l'association mais on surveille la connexion réseau
-                        if (resultTeleTransmissionCandidatEpreuve.NoConnection)
+                        if (resultTeleTransmissionCandidatEpreuve?.NoConnection == true)
                         {
                             // A connection failure only sets the waiting flag and does not touch
                             // ErrorMessage, so the item stays retryable once the network is back.
@@ -673,7 +673,7 @@ namespace SysaRen.Core.Services
                         var candidat = listeCandidat.Where(e => e.Id == binary.Id).FirstOrDefault();
                         if (candidat != null)
                         {
-                            if (binary.Data != null || ((binary.Data != null) && (binary.Data.Length != 0)))
+                            if (binary.Data != null && binary.Data.Length != 0)
                             {
                                 // An existing local photo is kept, and only its hash is replaced
                                 // with the server photo's hash. A new photo is marked as already

@@ -61,8 +61,8 @@ namespace SysaRen
 
         public BaseViewModel()
         {
-            // The handler stays attached to the static CultureChanged event, so the event keeps
-            // this view model referenced for as long as it stays subscribed.
+            // The static CultureChanged event holds its handlers weakly, so it does not keep this
+            // view model alive.
             ResxHelper.CultureChanged += ResxHelper_CultureChanged;
         }
 

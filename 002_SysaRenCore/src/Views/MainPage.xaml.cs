@@ -127,13 +127,17 @@ namespace SysaRen.Core.Views
         private async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Switching screens from the menu during an exam needs the same confirmation as the
-            // back button; recording is stopped only after the user agrees. A refusal returns
-            // before the list selection is cleared.
-            if(App.NavPage.CurrentPage.GetType() == typeof(EpreuveDetailsPage))
+            // back button; recording is stopped only after the user agrees. A refusal clears the
+            // list selection, so the same entry can be chosen again.
+            if(e.SelectedItem != null && App.NavPage.CurrentPage.GetType() == typeof(EpreuveDetailsPage))
             {
                 IsPresented = false;
                 bool answer = await DisplayAlert(string.Empty, ResxHelper.GetString("AreYouSureToQuitEO"), ResxHelper.GetString("Yes"), ResxHelper.GetString("No"));
-                if (!answer) return;
+                if (!answer)
+                {
+                    masterPage.ListView.SelectedItem = null;
+                    return;
+                }
 
                 MessagingCenter.Send(this, "StopRecording");
             }

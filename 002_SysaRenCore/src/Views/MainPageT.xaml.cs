@@ -134,12 +134,17 @@ namespace SysaRen.Core.Views
         async void OnItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // Leaving an exam in progress needs confirmation and stops the recording before the
-            // stack is replaced.
-            if(App.NavPage.CurrentPage.GetType() == typeof(EpreuveDetailsPageT))
+            // stack is replaced. A refusal clears the selection, so the same entry can be chosen
+            // again.
+            if(e.SelectedItem != null && App.NavPage.CurrentPage.GetType() == typeof(EpreuveDetailsPageT))
             {
                 IsPresented = false;
                 bool answer = await DisplayAlert(string.Empty, ResxHelper.GetString("AreYouSureToQuitEO"), ResxHelper.GetString("Yes"), ResxHelper.GetString("No"));
-                if (!answer) return;
+                if (!answer)
+                {
+                    masterPage.ListView.SelectedItem = null;
+                    return;
+                }
 
                 MessagingCenter.Send(this, "StopRecording");
             }

@@ -380,7 +380,7 @@ namespace SysaRen.Core.ViewModels.Common
             await InitializeEpreuvesSource();
 
             // Guards against attaching the handler twice when InitializeAsync runs again on the
-            // same instance. Unsubscribes does not detach it.
+            // same instance. OnDisappearing detaches it.
             if (!_transmissionFinishedEventAdded)
             {
                 _transmissionFinishedEventAdded = true;
@@ -431,7 +431,7 @@ namespace SysaRen.Core.ViewModels.Common
                     // An empty user identifier turns off the per-user filter, and every exam
                     // passes this check.
                     if (!string.IsNullOrEmpty(App.CurrentUser.Identifiant) &&
-                        !epreuveOfAssoc.IdUsers.Contains(App.CurrentUser.Identifiant))
+                        !epreuveOfAssoc.IdUsers.Contains(";" + App.CurrentUser.Identifiant + ";"))
                     {
                         continue;
                     }
@@ -602,7 +602,7 @@ namespace SysaRen.Core.ViewModels.Common
                             {
                                 using (var memoryStream = new MemoryStream())
                                 {
-                                    photo.GetStream().CopyTo(memoryStream);
+                                    using (var stream = photo.GetStream()) stream.CopyTo(memoryStream);
                                     photo.Dispose();
                                     photoToAdd = memoryStream.ToArray();
                                 }
@@ -684,8 +684,8 @@ namespace SysaRen.Core.ViewModels.Common
         }
 
         /// <summary>
-        /// EnabledListView serves as a re-entry guard. Every early exit turns it back on, except
-        /// the one after a failed save in the oral branch.
+        /// EnabledListView serves as a re-entry guard. Every early exit turns it back on, a failed
+        /// save included.
         /// </summary>
         private async Task BeginEvaluation(EpreuveWithBool epreuveselected)
         {
@@ -798,6 +798,10 @@ namespace SysaRen.Core.ViewModels.Common
                             {
                                 await ShowEmargementPopup(epreuveselected);
                             }
+                            else
+                            {
+                                EnabledListView = true;
+                            }
                         }
                     }
                     else if ((TheCandidate.PhotoFichier != null && TheCandidate.PhotoFichierHash != null ||
@@ -808,6 +812,7 @@ namespace SysaRen.Core.ViewModels.Common
                         var savedcorrectly = await SaveModifications();
                         if (!savedcorrectly)
                         {
+                            EnabledListView = true;
                             return;
                         }
 
@@ -862,6 +867,8 @@ namespace SysaRen.Core.ViewModels.Common
         public void OnDisappearing()
         {
             Unsubscribes();
+            QuatavioDataService.Instance.TransmissionFinished -= TransmissionFinished;
+            _transmissionFinishedEventAdded = false;
         }
 
         private async Task<Candidate> SaveCandidateInfos()

@@ -606,7 +606,7 @@ namespace SysaRen.Core.ViewModels.Common
 
         /// <summary>
         /// Opens the signing popup when the candidate still needs a signature and has a mail if one
-        /// is required. _popupIsOpen is set at the end even when no popup opened. The callback
+        /// is required. _popupIsOpen is set just before the popup is pushed. The callback
         /// clears it, refreshes the list after a real signature, or remembers the candidate so
         /// OnAppearing can restart the evaluation after returning from the details page.
         /// </summary>
@@ -642,6 +642,7 @@ namespace SysaRen.Core.ViewModels.Common
                         }
                     }
 
+                    _popupIsOpen = true;
                     if (App.IsTablet)
                     {
                         _signaturePopupT = new SignaturePopupT(candidat.Candidat, TheEpreuve, signSavedCallBack);
@@ -654,10 +655,6 @@ namespace SysaRen.Core.ViewModels.Common
                     }
                 }
             }
-            // The flag is set after the await, so the popup's close callback can clear it before
-            // this line runs and leave it stuck at true. CloseSettings and the next close callback
-            // are the only shown places that reset it.
-            _popupIsOpen = true;
         }
 
         public bool OrderedByLastName
@@ -1253,7 +1250,7 @@ namespace SysaRen.Core.ViewModels.Common
                                 // than dropping the photo.
                                 using (var memoryStream = new System.IO.MemoryStream())
                                 {
-                                    photo.GetStream().CopyTo(memoryStream);
+                                    using (var stream = photo.GetStream()) stream.CopyTo(memoryStream);
                                     photo.Dispose();
                                     photoToAdd = memoryStream.ToArray();
                                 }
@@ -1576,10 +1573,11 @@ namespace SysaRen.Core.ViewModels.Common
                 EnabledListView = false;
 
                 // A candidate already transmitted needs no evaluation, so the row just re-enables
-                // the list.
+                // the list and lets the candidate go.
                 if (!candidat.NeedEvaluation)
                 {
                     EnabledListView = true;
+                    candidat_temp = null;
                     return;
                 }
 
@@ -1601,6 +1599,7 @@ namespace SysaRen.Core.ViewModels.Common
                                 DependencyService.Get<IToast>().ShortAlert(ResxHelper.GetString("GoPortraitToTakePhoto"));
                                 EnabledListView = true;
                                 candidat_temp = null;
+                                _isInEvaProcess = false;
                                 return;
                             }
                             if (TheEpreuve.PhotoObligatoire) DependencyService.Get<IToast>().LongAlert(ResxHelper.GetString("MustTakePicture"));
@@ -1623,6 +1622,7 @@ namespace SysaRen.Core.ViewModels.Common
                                     DependencyService.Get<IToast>().ShortAlert(ResxHelper.GetString("GoPortraitToTakePhoto"));
                                     EnabledListView = true;
                                     candidat_temp = null;
+                                    _isInEvaProcess = false;
                                     return;
                                 }
                                 await TakePicture(candidat);
@@ -1636,6 +1636,7 @@ namespace SysaRen.Core.ViewModels.Common
                                     DependencyService.Get<IToast>().ShortAlert(ResxHelper.GetString("GoPortraitToTakePhoto"));
                                     EnabledListView = true;
                                     candidat_temp = null;
+                                    _isInEvaProcess = false;
                                     return;
                                 }
                                 await TakePicture(candidat);
@@ -1650,6 +1651,7 @@ namespace SysaRen.Core.ViewModels.Common
                             {
                                 candidat_temp = null;
                                 EnabledListView = true;
+                                _isInEvaProcess = false;
                                 return;
                             }
                         }

@@ -284,6 +284,10 @@ namespace SysaRen.Core.ViewModels.Common
                     {
                         Msg = ResxHelper.GetString("Timeout");
                     }
+                    else
+                    {
+                        Msg = SysaRen.Core.Resources.Resources.WebServiceOffline;
+                    }
                     
                     MsgIsVisible = true;
                     ButtonIsEnable = true;

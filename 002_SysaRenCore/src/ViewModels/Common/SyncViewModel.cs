@@ -198,7 +198,8 @@ namespace SysaRen.Core.ViewModels.Common
 
             if (answer)
             {
-                await SendTransferAsync(transfert);
+                // A send that failed with an exception was already reported by its toast.
+                if (!await SendTransferAsync(transfert)) return;
 
                 var message = string.Empty;
                 // An error takes precedence over the waiting-for-connection state when both are
@@ -312,8 +313,14 @@ namespace SysaRen.Core.ViewModels.Common
                     message.Attachments.Add(new EmailAttachment(fileOral));
                 }
 
-                // IsBusy is reset only when this returns; if it throws, the flag stays set.
-                await Email.ComposeAsync(message);
+                try
+                {
+                    await Email.ComposeAsync(message);
+                }
+                finally
+                {
+                    IsBusy = false;
+                }
             }
             IsBusy = false;
         });
@@ -400,7 +407,10 @@ namespace SysaRen.Core.ViewModels.Common
             IsAllSync = TransfertsSource.Count <= 0;
         }
 
-        private async Task SendTransferAsync(Transfert sender)
+        /// <summary>
+        /// Returns false when the send failed with an exception.
+        /// </summary>
+        private async Task<bool> SendTransferAsync(Transfert sender)
         {
             IsBusy = true;
             InactivityCheckService.RaiseActivity();
@@ -416,6 +426,7 @@ namespace SysaRen.Core.ViewModels.Common
             {
                 Logger.Log(null, ex);
                 DependencyService.Get<IToast>().ShortAlert(Resources.Resources.SyncError);
+                return false;
             }
             finally
             {
@@ -424,6 +435,7 @@ namespace SysaRen.Core.ViewModels.Common
 
 
             IsBusy = false;
+            return true;
         }
 
         /// <summary>
@@ -434,15 +446,15 @@ namespace SysaRen.Core.ViewModels.Common
         {
             IsSendingAll = true;
             App.IsBusy = true;
-            // The loop below still enumerates TransfertsSource directly, so a null list would
-            // throw there despite this guard.
+            // The loop below copies TransfertsSource, so a null list would throw there despite
+            // this guard.
             SendAllTotal = TransfertsSource?.Count ?? 0;
             IsCancellingSendAll = false;
             var i = 1;
 
-            // The list must not be replaced while this loop runs, or the enumerator throws; that
-            // is why InitializeList is called only after the loop.
-            foreach (var transfert in TransfertsSource)
+            // The loop runs over a copy, so leaving the page (which clears the list) or replacing
+            // the list cannot stop it; InitializeList is called once after the loop.
+            foreach (var transfert in TransfertsSource.ToList())
             {
                 InactivityCheckService.RaiseActivity();
 

@@ -169,7 +169,7 @@ namespace SysaRen.Core.ViewModels.Popup
             }
 
             // Without an association row for this candidate and exam, nothing is saved, the popup
-            // stays open and the callback is not invoked.
+            // stays open with its pad usable again and the callback is not invoked.
             var assoc_candidate_Epreuve = await App.Database.GetAssoc_Candidate_EpreuveAsync(_candidat.Id, _epreuve.Key);
 
             if (assoc_candidate_Epreuve != null)
@@ -192,6 +192,8 @@ namespace SysaRen.Core.ViewModels.Popup
                  );
                 _isSavingSign = false;
                 IsBusy = false;
+                _signaturePadView.Opacity = 1;
+                _signaturePadView.InputTransparent = false;
                 return;
             }
 

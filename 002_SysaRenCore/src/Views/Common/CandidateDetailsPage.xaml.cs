@@ -13,6 +13,7 @@ namespace SysaRen.Core.Views.Common
     {
         private readonly EventHandler _refreshHandler;
         private readonly CandidateDetailsViewModel _myViewModel;
+        private bool _textHandlersAdded;
 
         public CandidateDetailsPage(CandidateDetailsViewModel candidateDetailsViewModel = null)
         {
@@ -42,6 +43,9 @@ namespace SysaRen.Core.Views.Common
             await _myViewModel.InitializeAsync();
             base.OnAppearing();
 
+            // The entries keep their handlers from the first appearance on.
+            if (_textHandlersAdded) return;
+            _textHandlersAdded = true;
             EntryName.TextChanged += OnTextChanged;
             EntrySubName.TextChanged += OnTextChanged;
             EntryMail.TextChanged += OnMailChanged;
@@ -82,21 +86,21 @@ namespace SysaRen.Core.Views.Common
             if (string.IsNullOrEmpty(entry?.Text))
                 return;
 
-            // Cutting the text to 50 fires TextChanged again. For example, 60 pasted characters
-            // become 50, and that second pass then runs the name check.
-            if (entry.Text.Length > 50)
+            // The check is case-insensitive, so capital accented letters pass too. Text that
+            // fails is rolled back to its previous value, when that value passes. Empty text
+            // returns earlier, so a field can always be cleared.
+            var regex = new Regex("^[a-zàáâãäåçéèêëìíîïñòóôöõùúûüýÿ'’\\s-]*$", RegexOptions.IgnoreCase);
+            var isMatch = regex.IsMatch(entry.Text);
+            if (!isMatch)
+            {
+                if (regex.IsMatch(e.OldTextValue ?? string.Empty))
+                    entry.Text = e.OldTextValue;
+            }
+            // Only a text that passes is cut to 50, which fires TextChanged again: for example,
+            // 60 pasted characters become 50, and that second pass finds them valid.
+            else if (entry.Text.Length > 50)
             {
                 entry.Text = entry.Text.Substring(0, 50);
-            }
-            else
-            {
-                // The check is case-insensitive, so capital accented letters pass too. Text that
-                // fails is rolled back to its previous value. Empty text returns earlier, so a
-                // field can always be cleared.
-                var regex = new Regex("^[a-zàáâãäåçéèêëìíîïñòóôöõùúûüýÿ'’\\s-]*$", RegexOptions.IgnoreCase);
-                var isMatch = regex.IsMatch(entry.Text);
-                if (!isMatch)
-                    entry.Text = e.OldTextValue;
             }
         }
 

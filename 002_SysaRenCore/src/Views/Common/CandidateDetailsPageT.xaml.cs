@@ -14,6 +14,7 @@ namespace SysaRen.Core.Views.Common
     {
         private readonly EventHandler _refreshHandler;
         private readonly CandidateDetailsViewModel _myViewModel;
+        private bool _textHandlersAdded;
 
         public CandidateDetailsPageT(CandidateDetailsViewModel candidateDetailsViewModel = null)
         {
@@ -48,8 +49,9 @@ namespace SysaRen.Core.Views.Common
             
             base.OnAppearing();
             
-            // These handlers are added on every appearance and never removed, so each return to
-            // the page adds another copy.
+            // The entries keep their handlers from the first appearance on.
+            if (_textHandlersAdded) return;
+            _textHandlersAdded = true;
             EntryName.TextChanged += OnTextChanged;
             EntrySubName.TextChanged += OnTextChanged;
             EntryMail.TextChanged += OnMailChanged;
@@ -83,21 +85,24 @@ namespace SysaRen.Core.Views.Common
             var entry = sender as Entry;
 
             if (string.IsNullOrEmpty(entry?.Text)) return;
-            if (entry.Text.Length > 50)
-            {
-                // Cutting the text to 50 raises TextChanged again; the second pass finds it in
-                // range and only runs the pattern check.
-                entry.Text = entry.Text.Substring(0, 50);
-            }
-            
+
             // Allowed characters are letters, the listed accented letters (either case), straight
             // and curly apostrophes, whitespace and hyphens; on a mismatch the previous text is
-            // restored, which raises TextChanged again with valid text.
+            // restored when it passes, which raises TextChanged again with valid text.
             var regex = new Regex(@"^[a-zàáâãäåçéèêëìíîïñòóôöõùúûüýÿ'’\s-]*$", RegexOptions.IgnoreCase);
 
             var isValid = regex.IsMatch(entry.Text);
             
-            if (!isValid) entry.Text = e.OldTextValue;
+            if (!isValid)
+            {
+                if (regex.IsMatch(e.OldTextValue ?? string.Empty)) entry.Text = e.OldTextValue;
+            }
+            else if (entry.Text.Length > 50)
+            {
+                // Cutting a valid text to 50 raises TextChanged again; the second pass finds it
+                // in range and valid.
+                entry.Text = entry.Text.Substring(0, 50);
+            }
         }
 
         private sealed class EpreuveCellTemplate {

@@ -116,11 +116,10 @@ namespace SysaRen.Core.Views.Common
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand
                 };
-                // The tap area is added before the circle, initials and photo, so those later
-                // children sit above it in the same cell.
+                // The tap area is added after the circle, initials and photo, so it sits above
+                // them in the same cell and takes their touches.
                 Grid.SetColumn(photoArea, 0);
                 photoArea.GestureRecognizers.Add(CreateTap("BindingContext.GotoDetails", page));
-                grid.Children.Add(photoArea);
 
                 // No column is set, so the circle takes the default column 0 and stays behind the
                 // photo.
@@ -176,6 +175,7 @@ namespace SysaRen.Core.Views.Common
                 Grid.SetColumn(photo, 0);
                 photo.SetBinding(CachedImage.SourceProperty, new Binding("Candidat.PhotoFichier", converter: new StreamToImageSourceConverter()));
                 grid.Children.Add(photo);
+                grid.Children.Add(photoArea);
 
                 // Last name
                 var lastName = new Label

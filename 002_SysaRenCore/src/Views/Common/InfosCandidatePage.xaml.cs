@@ -16,6 +16,7 @@ namespace SysaRen.Core.Views.Common
 	{
 		private readonly EventHandler _refreshHandler;
 		private readonly CandidateDetailsViewModel _myViewModel;
+		private bool _textHandlersAdded;
 		private static readonly Color AccentColor = Color.FromHex("#62a4ed");
 		private StackLayout UploadedImage;
 		private Entry EntryName;
@@ -63,6 +64,9 @@ namespace SysaRen.Core.Views.Common
 			await _myViewModel.InitializeAsync();
 			// base.OnAppearing runs only after the view model has finished initializing.
 			base.OnAppearing();
+			// The entries keep their handlers from the first appearance on.
+			if (_textHandlersAdded) return;
+			_textHandlersAdded = true;
 			EntryName.TextChanged += OnTextChanged;
 			EntrySubName.TextChanged += OnTextChanged;
 			EntryMail.TextChanged += OnMailChanged;
@@ -100,21 +104,24 @@ namespace SysaRen.Core.Views.Common
 			Entry entry = sender as Entry;
 			if (string.IsNullOrEmpty(entry?.Text))
 				return;
-			if (entry.Text.Length > 50)
-			{
-				entry.Text = entry.Text.Substring(0, 50);
-				// Setting Text raises TextChanged again, so the shortened text is checked for
-				// allowed characters in that nested call.
-				return;
-			}
 			// IgnoreCase also admits uppercase accented letters. Both the straight and typographic
 			// apostrophes are allowed, and \s admits any whitespace.
 			Regex reg = new Regex(@"^[a-zàáâãäåçéèêëìíîïñòóôöõùúûüýÿ'’\s-]*$", RegexOptions.IgnoreCase);
 			bool isMatch = reg.IsMatch(entry.Text);
-			// Restoring the previous value raises TextChanged again. That value has already passed
-			// this check, so the nested call leaves it unchanged.
+			// Restoring the previous value raises TextChanged again. It is restored only when it
+			// passes this check, so the nested call leaves it unchanged.
 			if (!isMatch)
-				entry.Text = e.OldTextValue;
+			{
+				if (reg.IsMatch(e.OldTextValue ?? string.Empty))
+					entry.Text = e.OldTextValue;
+				return;
+			}
+			if (entry.Text.Length > 50)
+			{
+				// Setting Text raises TextChanged again; the shortened text passes in that nested
+				// call.
+				entry.Text = entry.Text.Substring(0, 50);
+			}
 		}
 
 		#endregion

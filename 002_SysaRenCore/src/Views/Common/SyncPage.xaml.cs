@@ -29,6 +29,7 @@ namespace SysaRen.Core.Views.Common
             NavigationPage.SetHasNavigationBar(this, false);
             _viewModel = new SyncViewModel();
             BindingContext = _viewModel;
+            _refreshHandler = (s, ev) => InitializeComponent();
         }
 
         protected override void OnDisappearing()
