@@ -99,16 +99,20 @@ namespace SysaRen.Droid
 
         private static void AndroidEnvironmentOnUnhandledException(object sender, RaiseThrowableEventArgs unhandledExceptionEventArgs)
         {
-            // Marking the exception handled stops the runtime from ending the process for it.
+            // Marking the exception handled stops the runtime from ending the process for it; it
+            // is logged first.
+            DependencyService.Get<ILog>()?.Log(exception: unhandledExceptionEventArgs.Exception);
             unhandledExceptionEventArgs.Handled = true;
         }
 
         private static void CurrentDomainOnUnhandledException(object sender, UnhandledExceptionEventArgs unhandledExceptionEventArgs)
         {
+            DependencyService.Get<ILog>()?.Log(exception: unhandledExceptionEventArgs.ExceptionObject as Exception);
         }
 
         private static void AndroidUnobservedTaskException(object sender, UnobservedTaskExceptionEventArgs e)
         {
+            DependencyService.Get<ILog>()?.Log(exception: e.Exception);
         }
 
         public override void OnUserInteraction()

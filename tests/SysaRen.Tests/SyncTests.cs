@@ -31,6 +31,21 @@ namespace SysaRen.Tests
             var opened = phone.Output.Last(l => l.StartsWith("[open] ")).Substring(7);
             Assert.EndsWith("Manuel surveillant.pdf", opened);
             Assert.StartsWith("%PDF", File.ReadAllText(opened));
+
+            // A manual published after that download comes with its file.
+            var data = JsonNode.Parse(File.ReadAllText(server.DataFile));
+            var manuel = data["manuels"][1].DeepClone();
+            manuel["id"] = 9;
+            manuel["libelle"] = "Guide surveillant";
+            data["manuels"].AsArray().Add(manuel);
+            File.WriteAllText(server.DataFile, data.ToJsonString());
+            phone.Back();
+            phone.TapOn("Documents");
+            phone.Expect("Guide surveillant");
+            phone.TapOn("Guide surveillant");
+            opened = phone.Output.Last(l => l.StartsWith("[open] ")).Substring(7);
+            Assert.EndsWith("Guide surveillant.pdf", opened);
+            Assert.StartsWith("%PDF", File.ReadAllText(opened));
         }
 
         [Fact]

@@ -411,8 +411,8 @@ namespace SysaRen.Droid.Managers
 
                 // Update path: lists are first fetched without binaries. The binaries are fetched
                 // again only when a local document is missing from the service list or is older
-                // than the service copy. In either case the whole category is downloaded and
-                // rewritten.
+                // than the service copy, or a document of the service is not stored yet. In each
+                // case the whole category is downloaded and rewritten.
                 List<fr.norrevia.interfacesteo.Document> wsManuelDocumentsTreated = null;
                 List<fr.norrevia.interfacesteo.Document> wsDocumentsUtileDirsTreated = null;
 
@@ -455,6 +455,7 @@ namespace SysaRen.Droid.Managers
                         // Only local manuals are compared with the manual list. Useful documents
                         // are compared in the second block, so each category decides on its own
                         // whether to download again.
+                        var hasNewDocument = wsManuelDocumentsTreated.Any(ws => !localDocumentList.Any(local => local.IsManuel && local.Id == ws.id));
                         foreach (var localDocument in localDocumentList.Where(document => document.IsManuel))
                         {
                             var wsDocument = wsManuelDocumentsTreated.Where(wsDocument => wsDocument.id == localDocument.Id).FirstOrDefault();
@@ -462,7 +463,7 @@ namespace SysaRen.Droid.Managers
                             // which is why the loop breaks here. After the break, the filter is
                             // applied again to the new response so that the written files match
                             // the returned list.
-                            if (wsDocument == null)
+                            if (wsDocument == null || hasNewDocument)
                             {
                                 manuel = SoapClient.Instance.GetManuel(true, true, jeton);
                                 if (App.CurrentUser.ProfilExaminateur && App.CurrentUser.ProfilSurveillant)
@@ -533,10 +534,11 @@ namespace SysaRen.Droid.Managers
                     if (localDocumentList != null && localDocumentList.Any())
                     {
 
+                        var hasNewDocument = wsDocumentsUtileDirsTreated.Any(ws => !localDocumentList.Any(local => !local.IsManuel && local.Id == ws.id));
                         foreach (var localDocument in localDocumentList.Where(document => !document.IsManuel))
                         {
                             var wsDocument = wsDocumentsUtileDirsTreated.Where(wsDocument => wsDocument.id == localDocument.Id).FirstOrDefault();
-                            if (wsDocument == null)
+                            if (wsDocument == null || hasNewDocument)
                             {
                                 documentsUtiles = SoapClient.Instance.GetDocumentsUtiles(true, true, jeton);
                                 if (App.CurrentUser.ProfilExaminateur && App.CurrentUser.ProfilSurveillant)

@@ -36,7 +36,7 @@ namespace SysaRen.Droid.Services
 					// The value must parse as a double with a dot separator, so "2.5" gives 2.5,
 					// while a three-part version such as "2.5.1" throws and ends up as null.
 					var parts = versionMatch.Value.Split(new[] { "<span class=\"htlgb\">", "</span>" }, StringSplitOptions.None);
-					var lastVersion = parts[2];
+					var lastVersion = parts.Length > 2 ? parts[2] : null;
 					if (!string.IsNullOrEmpty(lastVersion))
 					{
 						try

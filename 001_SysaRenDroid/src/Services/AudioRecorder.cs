@@ -74,12 +74,8 @@ namespace SysaRen.Droid.Services
             {
                 _player.Stop();
             }
-            // This removes a new lambda, not the one added in PlayRecording, so those handlers
-            // stay attached.
-            _player.Completion -= (sender, args) =>
-            {
-                ResetThePlayer();
-            };
+            // Removes the handler added in PlayRecording, so one is attached at a time.
+            _player.Completion -= OnPlayerCompletion;
             _player.Reset();
             _player.SetDataSource(_path);
             _player.Prepare();
@@ -93,15 +89,14 @@ namespace SysaRen.Droid.Services
                 _player.Start();
             else
             {
-                // Every fresh start adds another completion handler.
-                _player.Completion += (sender, args) =>
-                {
-                    ResetThePlayer();
-                };
+                // A fresh start adds the completion handler that ResetThePlayer removes.
+                _player.Completion += OnPlayerCompletion;
                 _player.Start();
             }
 
         }
+
+        private void OnPlayerCompletion(object sender, EventArgs args) => ResetThePlayer();
 
         public bool IsPlayerReset()
         {
