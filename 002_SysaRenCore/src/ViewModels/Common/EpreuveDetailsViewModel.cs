@@ -602,7 +602,13 @@ namespace SysaRen.Core.ViewModels.Common
                         // Set before StartRecording so the picker and play guards see a recording
                         // in progress. It is also what makes StartTimer reset _duration to zero.
                         HasExistingRecord = true;
-                        _audio.StartRecording();
+                        // A false return means the recorder did not start, so nothing counts as
+                        // recorded.
+                        if (!_audio.StartRecording())
+                        {
+                            HasExistingRecord = false;
+                            return;
+                        }
                         IsRecording = true;
                         StartTimer();
                     }
@@ -618,6 +624,7 @@ namespace SysaRen.Core.ViewModels.Common
                             Logger.Log(null, e, GetErrorLogDetails());
                         }
                         IsRecording = false;
+                        HasExistingRecord = false;
                     }
                 }
             }
