@@ -377,15 +377,16 @@ namespace SysaRen.Core.ViewModels.Common
             _candidateWhenQuitting = new Candidate();
 
             InitializeCandidateCulture();
-            await InitializeEpreuvesSource();
 
             // Guards against attaching the handler twice when InitializeAsync runs again on the
-            // same instance. OnDisappearing detaches it.
+            // same instance. OnDisappearing detaches it; it is attached again before the list
+            // loads, so a transmission that ends meanwhile still reloads it.
             if (!_transmissionFinishedEventAdded)
             {
                 _transmissionFinishedEventAdded = true;
                 QuatavioDataService.Instance.TransmissionFinished += TransmissionFinished;
             }
+            await InitializeEpreuvesSource();
         }
 
         /// <summary>
