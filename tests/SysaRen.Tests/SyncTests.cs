@@ -146,7 +146,7 @@ namespace SysaRen.Tests
             await using var server = await CentreServer.StartAsync();
             using var phone = Phone.Start();
             phone.LogIn("surveillant", "surv2026");
-            phone.SignWrittenTest("Marie Dupont");
+            phone.SignWrittenTest("Marie Dupont", "image done_icon_dark.png");
             phone.OpenSyncPage();
             phone.Expect("Everything is synchronised.");
             phone.TapOn("tap: Sent");
@@ -198,7 +198,7 @@ namespace SysaRen.Tests
             await using var server = await CentreServer.StartAsync();
             using var phone = Phone.Start();
             phone.LogIn("surveillant", "surv2026");
-            phone.SignWrittenTest("Marie Dupont");
+            phone.SignWrittenTest("Marie Dupont", "image done_icon_dark.png");
             phone.OpenSyncPage();
             phone.TapOn("tap: Sent");
             phone.Expect("Marie Dupont");
@@ -222,7 +222,7 @@ namespace SysaRen.Tests
             await using var server = await CentreServer.StartAsync();
             using var phone = Phone.Start();
             phone.LogIn("surveillant", "surv2026");
-            phone.SignWrittenTest("Marie Dupont");
+            phone.SignWrittenTest("Marie Dupont", "image done_icon_dark.png");
             phone.OpenSyncPage();
             phone.TapOn("tap: Sent");
             phone.TapIn("Marie Dupont", "down_expand_icon.png");
@@ -242,7 +242,7 @@ namespace SysaRen.Tests
             garcia["epreuves"].AsArray().RemoveAt(0);
             File.WriteAllText(server.DataFile, data.ToJsonString());
 
-            phone.SignWrittenTest("Lucia Garcia");
+            phone.SignWrittenTest("Lucia Garcia", "image report_problem_icon.png");
             phone.OpenSyncPage();
             phone.Expect("Épreuve inconnue pour ce candidat.");
             Assert.DoesNotContain("trash_icon", phone.Screen);
@@ -266,8 +266,8 @@ namespace SysaRen.Tests
             using (var phone = Phone.Start())
             {
                 phone.LogIn("surveillant", "surv2026");
-                phone.SignWrittenTest("Marie Dupont");
-                phone.SignWrittenTest("Lucia Garcia");
+                phone.SignWrittenTest("Marie Dupont", "image done_icon_dark.png");
+                phone.SignWrittenTest("Lucia Garcia", "image done_icon_dark.png");
                 // The app offers no way to age a transfer: its own database service stores the older dates.
                 dynamic database = phone.Invoke("SysaRen.App", "Database");
                 foreach (dynamic transfert in database.GetAllTransfertAsync().Result)
@@ -301,8 +301,11 @@ namespace SysaRen.Tests
 
     static class SyncPhone
     {
-        /// <summary>As the supervisor: the candidate's written test, from the candidates list to the signature popup's OK.</summary>
-        public static void SignWrittenTest(this Phone phone, string candidate)
+        /// <summary>
+        /// As the supervisor: the candidate's written test, from the candidates list to the signature popup's OK; then,
+        /// when given, waits for the status that the test's row shows once its sending in the background has ended.
+        /// </summary>
+        public static void SignWrittenTest(this Phone phone, string candidate, string sentStatus = null)
         {
             phone.Menu();
             phone.TapOn("| CANDIDATES");
@@ -316,6 +319,8 @@ namespace SysaRen.Tests
             phone.Sign();
             phone.TapOn("tap: OK");
             phone.Expect($"== {candidate} · CandidateDetailsPage");
+            if (sentStatus != null)
+                phone.Expect(sentStatus);
         }
 
         public static void OpenSyncPage(this Phone phone)
