@@ -374,7 +374,7 @@ namespace SysaRen.Tests
             Assert.Contains("END THE TEST (disabled)", phone.Screen);
 
             // The side menu asks too, and after a No the same entry asks again.
-            foreach (var time in new[] { 1, 2 })
+            for (var time = 0; time < 2; time++)
             {
                 phone.Menu();
                 phone.TapOn("SESSIONS");

@@ -61,7 +61,6 @@ namespace SysaRen.Core.Helpers
             });
         }
 
-
         /// <summary>
         /// Versions compare part by part, so "1.10" is above "1.9" and "1.0.1" above "1.0"; a missing part counts as 0.
         /// Returns null for a text that is no version.
